@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+[RequireComponent(typeof(TSElement))]
+public class TSBehaviour : TSBase
+{
+}

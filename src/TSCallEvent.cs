@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public static class TSCallEvent
+{
+    #region static method
+    static PointerEventData DummyPointerEventData { get { return new PointerEventData(EventSystem.current); } }
+
+    public static void ExecuteAll(TSEventType eventType, PointerEventData eventData = null)
+    {
+        if (eventData == null) { eventData = DummyPointerEventData; }
+        var scriptList = UnityEngine.Object.FindObjectsOfType<TSBase>();
+        var gameObjList = new List<GameObject>();
+        foreach (var script in scriptList)
+        {
+            if (!gameObjList.Contains(script.gameObject))
+            {
+                gameObjList.Add(script.gameObject);
+            }
+        }
+        foreach (var gameObj in gameObjList)
+        {
+            Execute(gameObj, eventType, false, eventData);
+        }
+    }
+
+    public static void Execute(GameObject target, TSEventType eventType, bool recursive = false, PointerEventData eventData = null)
+    {
+        if (eventData == null) { eventData = DummyPointerEventData; }
+
+        switch (eventType)
+        {
+            case TSEventType.TouchBegan: ExecuteEvents.Execute<IPointerDownHandler>(target, eventData, ExecuteEvents.pointerDownHandler); break;
+            case TSEventType.TouchEnd: ExecuteEvents.Execute<IPointerUpHandler>(target, eventData, ExecuteEvents.pointerUpHandler); break;
+            case TSEventType.Click: ExecuteEvents.Execute<IPointerClickHandler>(target, eventData, ExecuteEvents.pointerClickHandler); break;
+            case TSEventType.TouchMoveBegan: ExecuteEvents.Execute<IBeginDragHandler>(target, eventData, ExecuteEvents.beginDragHandler); break;
+            case TSEventType.TouchMoveEnd: ExecuteEvents.Execute<IEndDragHandler>(target, eventData, ExecuteEvents.endDragHandler); break;
+            case TSEventType.TouchMove: ExecuteEvents.Execute<IDragHandler>(target, eventData, ExecuteEvents.dragHandler); break;
+            case TSEventType.TouchDrop: ExecuteEvents.Execute<IDropHandler>(target, eventData, ExecuteEvents.dropHandler); break;
+            case TSEventType.TouchEnter: ExecuteEvents.Execute<IPointerEnterHandler>(target, eventData, ExecuteEvents.pointerEnterHandler); break;
+            case TSEventType.TouchLeave: ExecuteEvents.Execute<IPointerExitHandler>(target, eventData, ExecuteEvents.pointerExitHandler); break;
+            default: Debug.LogWarning("This EventType is not supported."); break;
+        }
+        if (recursive)
+        {
+            foreach (Transform child in target.GetComponentsInChildren<Transform>())
+            {
+                Execute(child.gameObject, eventType, recursive, eventData);
+            }
+        }
+    }
+#endregion
+}

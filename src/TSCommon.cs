@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+
+[RequireComponent(typeof(TSElement))]
+public class TSCommon : TSBase
+{
+} 
