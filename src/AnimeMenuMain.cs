@@ -21,9 +21,8 @@ public class AnimeMenuMain : MonoBehaviour
 
 	public void Play(int index)
 	{
-		// Indices past fileUrls are ignored, but the path is built from tgtFile, so both arrays
-		// must be at least as long as any index used.
-		if (index >= fileUrls.Length)
+		// Indices outside tgtFile, from which the path is built, are ignored.
+		if (index < 0 || index >= tgtFile.Length)
         {
 			return;
 		}

@@ -112,7 +112,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 	{
 		// 計測用：確認
 		AnalyticsManager.Instance.LogEvent(GameManager.PURCHASE_CATEGORY_LABEL,
-		                                   "ExecuteAssetBundleUpdate", "Checking");
+		                                   "ExecuteAssetBundleUpdate", "Checking", 0);
 		
 		// Cleared first so that a queued retry fires only once, not on every frame.
 		retryRequest = null;
@@ -139,10 +139,10 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 
 		// 計測用：DL必要
 		AnalyticsManager.Instance.LogEvent(GameManager.PURCHASE_CATEGORY_LABEL,
-		                                   "ExecuteAssetBundleUpdate", "NeedAssetBundle");
+		                                   "ExecuteAssetBundleUpdate", "NeedAssetBundle", 0);
 		
 		// アップデートを始めるよ
-		DialogWindow.Show(String.Empty, "あたらしいデータに\nこうしんしています", null, DialogWindow.DialogType.Indicator);
+		DialogWindow.Show(String.Empty, "あたらしいデータに\nこうしんしています", null, DialogWindow.DialogType.Indicator, null);
 
 		// The indicator dialog stays up until the result arrives; on success it is hidden before
 		// onFinish runs.
@@ -159,7 +159,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 
 				// 計測用：成功
 				AnalyticsManager.Instance.LogEvent(GameManager.PURCHASE_CATEGORY_LABEL,
-				                                   "OnUpdateAssetBundle", "Success");
+				                                   "OnUpdateAssetBundle", "Success", 0);
 			}
 			// 失敗時
 			else
@@ -238,6 +238,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 		{
 			string dstPath = info.assetBundlePersistentPath;
 			string dstDir = Path.GetDirectoryName(dstPath);
+			Directory.CreateDirectory(dstDir);
 			// Other files that share the versionless prefix are other versions of the same scene;
 			// e.g. target forest-android-1.0.0 removes forest-android-0.9.0 but keeps itself.
 			var findPaths = Directory.GetFiles(dstDir)
@@ -310,7 +311,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 			string srcUrl = info.assetBundleS3StreamingPath;
 			// 計測用:S3からのリクエスト
 			AnalyticsManager.Instance.LogEvent(GameManager.PURCHASE_CATEGORY_LABEL,
-			                                   "DownloadFromS3Request", srcUrl);
+			                                   "DownloadFromS3Request", srcUrl, 0);
 			// The bucket name and timeout come from serialized fields set in the scene.
 			var s3 = AWSHelper.AWSManager.Instance.createS3(s3BucketName, s3Timeout);
 			s3.DownloadAndSave(srcUrl, dstPath,

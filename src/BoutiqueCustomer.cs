@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DesignPattern;
-using UniRx;
 
 // お客さん自体の動き
 public class BoutiqueCustomer : TSBehaviour {

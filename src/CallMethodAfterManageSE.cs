@@ -6,13 +6,12 @@ using System.Collections;
 /// </summary>
 public class CallMethodAfterManageSE : MonoBehaviour {
 	public delegate void func();
+	Coroutine waitCr;
 
 	// Use this for initialization
 	public void Init (AudioHandle handle, func Function) {
-		// Stopping by name does not stop a coroutine started from an IEnumerator, so a second Init
-		// runs both waits.
-		this.StopCoroutine ("CallMethodAfterTrueCoroutine");
-		this.StartCoroutine (CallMethodAfterTrueCoroutine (handle, Function));
+		if (waitCr != null) this.StopCoroutine (waitCr);
+		waitCr = this.StartCoroutine (CallMethodAfterTrueCoroutine (handle, Function));
 	}
 	IEnumerator CallMethodAfterTrueCoroutine(AudioHandle handle, func Function){
 		while (SingletonMonoBehaviour<AudioManager>.Instance.IsPlayingManageSE(handle)) {

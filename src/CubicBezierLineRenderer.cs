@@ -38,9 +38,7 @@ public class CubicBezierLineRenderer : MonoBehaviour {
 	protected virtual void RenderLine(){
 		vertList = new List<Vector3> ();
 		for (int i = 0; i < LineVertNum; i++) {
-			// t runs from 0 up to (n-1)/n and never reaches 1, so the last vertex stops short of
-			// ePos; with 50 vertices t ends at 0.98.
-			float t = (float)i / (float)LineVertNum;
+			float t = (float)i / (LineVertNum - 1);
 			float x = (1 - t) * (1 - t) * (1 - t) * sPos.x + 3 * (1 - t) * (1 - t) * t * v1Pos.x + 3 * (1 - t) * t * t * v2Pos.x + t * t * t * ePos.x;
 			float y = (1 - t) * (1 - t) * (1 - t) * sPos.y + 3 * (1 - t) * (1 - t) * t * v1Pos.y + 3 * (1 - t) * t * t * v2Pos.y + t * t * t * ePos.y;
 			// z is dropped, so the curve always lies on the z = 0 plane.

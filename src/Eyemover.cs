@@ -66,7 +66,7 @@ public class Eyemover : MonoBehaviour {
 	Vector2 EyePos(){
 		Vector2 p;
 		Vector2 tp = Camera.main.ScreenToWorldPoint (TouchPosition ());
-		Vector2 dv = tp - (Vector2)this.transform.TransformPoint (defPos);
+		Vector2 dv = tp - (Vector2)(this.transform.parent ? this.transform.parent.TransformPoint (defPos) : (Vector3)defPos);
 		float th = Mathf.Atan2 (dv.y, dv.x);
 		// Only the direction of the touch matters; the eye always sits on the ellipse edge, never
 		// inside it.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 [RequireComponent(typeof(EaserMove))]
 public class FarmerRocketAnim : FarmerVegiAnimBehaviour {

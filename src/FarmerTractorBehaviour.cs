@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Tractor whose load sprite grows as the harvest is collected; the load is frozen while it is

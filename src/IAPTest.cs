@@ -9,7 +9,7 @@ public class IAPTest : MonoBehaviour
 		IAPManager.Instance.OnMarketPurchaseFinisued = 
 			new IAPManager.MarketPurchaseFinisuedCallack(
 				( itemId, status) => {
-					if( status == PurchaseResult.Purchased ){
+					if( status == PurchaseResult.Success ){
 						Debug.Log( itemId + " is purchased" ); 
 					}else
 					if( status == PurchaseResult.Cancelled ){

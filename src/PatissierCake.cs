@@ -54,7 +54,7 @@ public class PatissierCake : TSBehaviour
 		
 		// World distance from the touch start, offset by the cake position, gives the current
 		// touch point in world space.
-		Vector2 touchPos = eventData.GetWorldDistance()+ (Vector2)gameObject.transform.position;
+		Vector2 touchPos = (Vector2)eventData.GetWorldDistance()+ (Vector2)gameObject.transform.position;
 		
 		if(dragDistance > TOPPING_INTERVAL)
 		{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using Util;
 
 /// <summary>
 /// Drives the thief-chase round as a state machine: BEGIN sets up a house and jumps straight to

@@ -234,7 +234,7 @@ public class PurchaseStateManager : MonoBehaviour
         // A successful purchase marks the matching panel as bought, logs the item revenue if the
         // store knows its price and currency, and schedules the content download; any other result
         // shows the error dialog. Both paths log the result as an integer.
-        if (result == PurchaseResult.Succeeded)
+        if (result == PurchaseResult.Success)
         {
             PurchaseItemPanel panel = this.SearchPanel(itemId);
             if (panel != null)
@@ -401,7 +401,7 @@ public class PurchaseStateManager : MonoBehaviour
             // The flag is cleared before the call, so the download starts once per setting, even
             // if several purchases finish before the next Update.
             this.checkDownloadFlag = false;
-            SingletonMonoBehaviour<AssetBundleSceneLoader>.Instance.ExecuteAssetBundleUpdate(null);
+            SingletonMonoBehaviour<AssetBundleSceneLoader>.Instance.ExecuteAssetBundleUpdate();
         }
     }
 

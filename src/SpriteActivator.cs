@@ -5,7 +5,7 @@ public static class SpriteActivator {
 	/// <summary>
 	/// Affects every SpriteRenderer and Collider2D below obj, including itself; null is ignored.
 	/// </summary>
-	static public void SetActiveSprite(GameObject obj, bool b){
+	static public void SetActiveSprite(this GameObject obj, bool b){
 
 		if(obj != null){
 			foreach(SpriteRenderer sr in obj.GetComponentsInChildren<SpriteRenderer>())
@@ -19,7 +19,7 @@ public static class SpriteActivator {
 		}
 	}
 	
-	static public void SetActiveTS(GameObject obj, bool b){
+	static public void SetActiveTS(this GameObject obj, bool b){
 		if( obj.GetComponent<TSElement>() != null ){
 			obj.GetComponent<TSElement>().isEnabled = b;
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UniRx;
 
 /// <summary>
 /// Moves two markers with the finger while tracing and checks the guide when the finger lifts.

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.EventSystems;
-using UniRx;
 
 /// <summary>
 /// Base for baked items; isRemain turning false tells BakeryStateManager the round is over.

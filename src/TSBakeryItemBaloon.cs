@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UniRx;
 
 /// <summary>
 /// Each tap grows it by 0.3 in scale; the tenth tap bursts it.

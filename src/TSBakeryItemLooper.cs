@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.EventSystems;
-using UniRx;
 
 /// <summary>
 /// After a tap it steps by dirVec each time its sequence ends, until it leaves the view.

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using UniRx;
 
 public class TSBakeryItemSoccer : TSBakeryItem {
 	TSScaleSnap tsss;

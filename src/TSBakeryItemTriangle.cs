@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using UnityEngine.EventSystems;
-using UniRx;
 
 /// <summary>
 /// Each touch replays a damped swing; after touchLimit touches the item is removed once the swing

@@ -35,7 +35,7 @@ public abstract class TSBase : MonoBehaviour,
 
 
     
-    public virtual PointerInfo Pointer { get { return touchElement.Pointer; } private set { } }
+    public virtual PointerInfo Pointer { get { return touchElement.Pointer; } protected set { } }
 
     
     public virtual bool isGrabbed { get { return touchElement.isGrabbed; } protected set { } }

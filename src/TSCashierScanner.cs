@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 /// <summary>
 /// Register on the checkout counter; repeated taps build up charge until it opens and a robot pops

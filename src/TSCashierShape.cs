@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 /// <summary>
 /// Clerk character: picks voice lines and sprite sequences from the scene state, and blocks

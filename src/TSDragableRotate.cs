@@ -67,6 +67,7 @@ public class TSDragableRotate : TSCommon
 	{
 		float dir = Mathf.Atan2( eventData.GetWorldPosition().y - targetAnchor.y, eventData.GetWorldPosition().x - targetAnchor.x ) - diffFromPivot;
 		while( dir < -Mathf.PI ) dir += 2 * Mathf.PI;
+		while( dir > Mathf.PI ) dir -= 2 * Mathf.PI;
 	
 		return dir;
 	}

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 public class TSElement : TSBase
 {
     #region property
-    public override PointerInfo Pointer { get; private set; }
+    public override PointerInfo Pointer { get; protected set; }
     public override bool isGrabbed { get; protected set; }
 
     #endregion
@@ -55,7 +55,7 @@ public class TSElementSingle : TSElement
     public static TSElementSingle grabbedElement = null;
     #endregion
 
-    public override PointerInfo Pointer { get; private set; }
+    public override PointerInfo Pointer { get; protected set; }
 
     protected override void OnTouchBegan(PointerEventData eventData)
     {

@@ -19,6 +19,7 @@ public class TSScaleSnap : TSCommon
 		{
 			transform.localScale = new Vector3( tgtScale, tgtScale, tgtScale );
 			scaleVel = 0;
+			return;
 		}
 
 		float diff = tgtScale - transform.localScale.x;
@@ -26,8 +27,7 @@ public class TSScaleSnap : TSCommon
 		// step 0.12.
 		scaleVel = ( scaleVel + diff * 0.3f ) * 0.8f;
 		float scale = transform.localScale.x + scaleVel;
-		// z is set to 0 by this two-argument constructor.
-		transform.localScale = new Vector3( scale, scale );
+		transform.localScale = new Vector3( scale, scale, scale );
 	}
 
 	public void SetTgtScale( float scale )

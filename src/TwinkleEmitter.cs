@@ -21,9 +21,7 @@ public class TwinkleEmitter : MonoBehaviour {
 		emitDuration_t = 0;
 
 		SequencialObject	soj = twinklePrefab.GetComponent<SequencialObjectController>().seqObjList[0];
-		oneDuration = ( 1f / soj.fps ) * soj.objList.Length;
-		soj.duration = oneDuration;
-		soj.fps = oneFps;
+		oneDuration = soj.objList.Length / (float)oneFps;
 	}
 	
 	// Update is called once per frame
@@ -44,6 +42,9 @@ public class TwinkleEmitter : MonoBehaviour {
 				);
 
 			GameObject tmp = Instantiate(twinklePrefab, tmpPos, this.transform.rotation) as GameObject;
+			SequencialObject cs = tmp.GetComponent<SequencialObjectController>().seqObjList[0];
+			cs.fps = oneFps;
+			cs.duration = oneDuration;
 			// Each sparkle lives exactly one pass of its sequence.
 			Destroy(tmp,oneDuration);
 		}
