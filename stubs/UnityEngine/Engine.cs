@@ -220,6 +220,14 @@ namespace UnityEngine
             EventSystems.EventSystem.ResetState();
         }
 
+        /// <summary>Makes a hierarchy built in code (inactive while it is filled) a prefab: it leaves the world and never runs; Instantiate gives active clones.</summary>
+        public static T MakePrefab<T>(T prefab) where T : Object
+        {
+            var go = prefab as GameObject ?? (prefab as Component).gameObject;
+            go.MakePrefabAsset();
+            return prefab;
+        }
+
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Engine.Step(); }
         public static void StepSeconds(float seconds)
         {

@@ -14,6 +14,7 @@ namespace UnityEngine
         [NonSerialized] internal bool dontDestroyOnLoad;
         [NonSerialized] bool active = true;
         [NonSerialized] bool wasActiveInHierarchy;
+        [NonSerialized] internal bool isPrefabAsset;
         public string tag = "Untagged";
         public int layer;
 
@@ -35,7 +36,17 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)components[0]; } }
         public bool activeSelf { get { return active; } internal set { active = value; } }
-        public bool activeInHierarchy { get { return !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeInHierarchy { get { return !destroyed && active && !isPrefabAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+
+        /// <summary>Turns a hierarchy built in code into a prefab asset: out of the world, never run, active when instantiated.</summary>
+        internal void MakePrefabAsset()
+        {
+            if (activeInHierarchy) foreach (var c in components.ToArray()) (c as Behaviour)?.OnObjectDeactivated();
+            isPrefabAsset = true;
+            active = true;
+            wasActiveInHierarchy = false;
+            foreach (var go in GetComponentsInChildren<Transform>(true)) Engine.objects.Remove(go.gameObject);
+        }
         public bool CompareTag(string t) { return tag == t; }
 
         internal void ReplaceTransform(Transform t)
@@ -72,6 +83,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectRef = this;
+            Cloner.ApplyDefaults(c);
             components.Add(c);
             return c;
         }

@@ -90,10 +90,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (var c in go.components)
                 {
-                    if (c.destroyed || !type.IsInstanceOfType(c)) continue;
-                    var b = c as Behaviour;
-                    if (b != null && !b.enabled) continue;
-                    res.Add(c);
+                    if (!c.destroyed && type.IsInstanceOfType(c)) res.Add(c);
                 }
             }
             foreach (var so in Engine.assets) if (!so.destroyed && type.IsInstanceOfType(so)) res.Add(so);
@@ -128,6 +125,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             var root = Cloner.CloneStructure(srcGo, map);
             root.name = srcGo.name + "(Clone)";
+            root.isPrefabAsset = false;
             foreach (var kv in map.ToList()) if (kv.Key is Component) Cloner.CopyFields(kv.Key, kv.Value, map);
             var t = root.transform;
             var src = srcGo.transform;
@@ -148,6 +146,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.ApplyDefaults(so);
             Engine.assets.Add(so);
             Engine.SendMessageTo(so, "Awake");
             Engine.SendMessageTo(so, "OnEnable");
@@ -195,6 +194,31 @@ namespace UnityEngine
                     if (f.IsNotSerialized || f.IsInitOnly) continue;
                     if (!IsEngineType(type) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(dst, Copy(f.GetValue(src), map));
+                }
+            }
+        }
+
+        /// <summary>Gives null serialized fields the values the engine's serializer gives them: "", empty arrays and lists, new serializable objects.</summary>
+        internal static void ApplyDefaults(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var type = obj.GetType(); type != null && !IsEngineType(type); type = type.BaseType)
+            {
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (f.GetValue(obj) != null) continue;
+                    var t = f.FieldType;
+                    object v = null;
+                    if (t == typeof(string)) v = "";
+                    else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+                    else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
+                    else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        v = Activator.CreateInstance(t);
+                        ApplyDefaults(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(obj, v);
                 }
             }
         }
