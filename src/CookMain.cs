@@ -225,7 +225,7 @@ public class CookMain : MonoBehaviour
 
     private void Setup()
     {
-
+        prevSecInt = -1;
         if (curDish)
             Destroy(curDish.gameObject);
 
