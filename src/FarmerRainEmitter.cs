@@ -38,15 +38,14 @@ public class FarmerRainEmitter : MonoBehaviour
             particle.transform.localScale = particleScale;
             particle.GetComponent<FarmerRainDrop>().emitterName = gameObject.name;
             // A cloud below 0.4 never rains on the upper row; Random.Range with ints excludes the
-            // upper bound, giving 1 or 2. The branch below 0.4 is always taken first, so the -1.6
-            // branch is never reached.
-            if (transform.position.y < 0.4)
-            {
-                particle.GetComponent<FarmerRainDrop>().landFloor = Random.Range(1, 3);
-            }
-            else if(transform.position.y < -1.6)
+            // upper bound, giving 1 or 2.
+            if (transform.position.y < -1.6)
             {
                 particle.GetComponent<FarmerRainDrop>().landFloor = 2;
+            }
+            else if(transform.position.y < 0.4)
+            {
+                particle.GetComponent<FarmerRainDrop>().landFloor = Random.Range(1, 3);
             }
             else
             {
