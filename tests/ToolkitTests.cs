@@ -122,6 +122,28 @@ public class ToolkitTests
     }
 
     [Fact]
+    public void RotatedBodyTurnsTheShortWayAcrossTheBackAndScaleSnapsOnEveryAxis()
+    {
+        World.Camera2D();
+        var rb = Body(Vector3.zero, typeof(TSDragableRotate), typeof(TSScaleSnap));
+        rb.GetComponent<BoxCollider2D>().size = new Vector2(4, 1);
+        rb.angularDrag = 10;
+        rb.gameObject.SetActive(true);
+
+        EngineHost.PressAt(0, new Vector3(-1.9f, -0.1f, 0));
+        EngineHost.Step();
+        EngineHost.MoveTo(0, new Vector3(-1.9f, 0.1f, 0));
+        EngineHost.StepSeconds(1);
+        Assert.InRange(rb.rotation, -15f, 0f);
+        EngineHost.ReleasePointer(0);
+
+        rb.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        EngineHost.StepSeconds(3);
+        Assert.Equal(Vector3.one, rb.transform.localScale);
+        Assert.Equal(1f, rb.transform.localScale.z);
+    }
+
+    [Fact]
     public void TouchMessageEntriesFireOncePerEventInListOrder()
     {
         World.Camera2D();
