@@ -7,8 +7,7 @@ public class RacerItemGenerator : MonoBehaviour {
 	private Transform moveTgt;
 
 	/// <summary>
-	/// Chance of skipping a spawn; it starts at zero so the first due spawn always happens, then
-	/// rises 0.02 per skipped call until reset.
+	/// Chance of spawning once the interval has passed; rises 0.02 per call, reset after a spawn.
 	/// </summary>
 	private float curGenRate;
 	[SerializeField]
@@ -46,7 +45,7 @@ public class RacerItemGenerator : MonoBehaviour {
 		}
 		else
 		{
-			if (curGenRate < Random.value)
+			if (curGenRate > Random.value)
 			{
 				// Spawn points are world positions, not offsets from this object.
 				GameObject generated = Instantiate(items[Random.Range(0,items.Length)]) as GameObject;

@@ -29,7 +29,7 @@ public class RacerMachineBehaviour : MonoBehaviour {
 	void Start () 
 	{
 		player = GetComponent<TSRacerPlayer>();
-		Init();
+		if (sm == null) Init();
 	}
 
 	/// <summary>
