@@ -102,9 +102,7 @@ public class BoutiqueCustomer : TSBehaviour {
 			SpriteActivator.SetActiveSprite(zmItem.gameObject, true);
 			zmItem.GetComponent<SpriteRenderer>().color = item.curColor;
 		}
-		if (itemsList.Count > 0) {
-			hasWeared = true;
-		}
+		hasWeared = itemsList.Count > 0;
 
 		charaAOS.SelectObjectByIndex(2);
 	}
