@@ -147,5 +147,7 @@ public class JanitorWiper : MonoBehaviour {
 		var soundVol = speed > 0.05f? 1:0;
 
 		SingletonMonoBehaviour<AudioManager>.Instance.SetVolumeSE (handle, soundVol);
+		SingletonMonoBehaviour<AudioManager>.Instance.SetPitchSE (handle, soundPitch);
+		SingletonMonoBehaviour<AudioManager>.Instance.SetPitchSE (handle, soundPitch);
 	}
 }

@@ -24,7 +24,7 @@ public class TSJanitorWiperController : TSDragableOther
     }
     override protected void OnTouchEnd(PointerEventData eventData)
     {
-        base.OnTouchMoveEnd(eventData);
+        base.OnTouchEnd(eventData);
         jw.Activate(false);
     }
 }
