@@ -6,11 +6,15 @@ using UnityEngine.EventSystems;
 public static class TSCallEvent
 {
     #region static method
-    static PointerEventData DummyPointerEventData { get { return new PointerEventData(EventSystem.current); } }
+    // Carries the id of the pointer holding the target, so that a forced event reaches a grabbed element.
+    static PointerEventData DummyPointerEventData(GameObject target)
+    {
+        var element = target.GetComponent<TSElement>();
+        return new PointerEventData(EventSystem.current) { pointerId = (element != null && element.Pointer != null) ? element.Pointer.Id : -1 };
+    }
 
     public static void ExecuteAll(TSEventType eventType, PointerEventData eventData = null)
     {
-        if (eventData == null) { eventData = DummyPointerEventData; }
         var scriptList = UnityEngine.Object.FindObjectsOfType<TSBase>();
         var gameObjList = new List<GameObject>();
         foreach (var script in scriptList)
@@ -28,7 +32,7 @@ public static class TSCallEvent
 
     public static void Execute(GameObject target, TSEventType eventType, bool recursive = false, PointerEventData eventData = null)
     {
-        if (eventData == null) { eventData = DummyPointerEventData; }
+        if (eventData == null) { eventData = DummyPointerEventData(target); }
 
         switch (eventType)
         {

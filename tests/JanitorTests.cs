@@ -159,10 +159,10 @@ public class JanitorTests
         Assert.Contains("Janitor/_NA/dekita", EngineHost.PlayedSounds);
         Assert.Equal("smile", shape.GetComponent<SequencialObjectController>().seqObjName);
 
+        Assert.False(wiper.GetComponent<TSElement>().isGrabbed, "the round's forced touch end releases the wiper the finger still holds");
+        Assert.True(WipeSource == null || !WipeSource.isPlaying);
         EngineHost.ReleasePointer(0);
         EngineHost.Step();
-        Assert.False(wiper.GetComponent<TSElement>().isGrabbed, "the release reaches the wiper");
-        Assert.False(WipeSource.isPlaying);
 
         Assert.True(World.StepUntil(() => sm.state == JanitorStateManager.SceneState.MOVE, 100));
         Assert.True(World.StepUntil(() => sm.state == JanitorStateManager.SceneState.PLAY, 120));

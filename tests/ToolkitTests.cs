@@ -167,11 +167,12 @@ public class ToolkitTests
     }
 
     [Fact]
-    public void CallEventTestEndsTheTouchOfEveryElementAfterItsTime()
+    public void CallEventTestEndsTheTouchOfAnElementAFingerStillHoldsAfterItsTime()
     {
         World.Camera2D();
         var element = World.Make("element", Vector3.zero, typeof(BoxCollider2D), typeof(TSElement)).GetComponent<TSElement>();
-        element.OnPointerDown(new PointerEventData(EventSystem.current) { pointerId = -1 });
+        EngineHost.PressAt(2, Vector3.zero);
+        EngineHost.Step();
         Assert.True(element.isGrabbed);
         World.Make("caller", Vector3.zero, typeof(CallEventTest)).GetComponent<CallEventTest>().time = 0.5f;
         EngineHost.StepSeconds(0.4f);
