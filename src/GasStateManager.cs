@@ -225,11 +225,9 @@ public class GasStateManager : MonoBehaviour
                             s.Disappear();
                         }
                         SpriteActivator.SetActiveTS(s.gameObject, false);
-                        // This sits inside the loop, so OnRefill and the meter sound run once per
-                        // nozzle, normally three times.
-                        curVehicle.OnRefill();
-                        AudioManager.Instance.PlaySE("GasStation/meter_up");
                     }
+                    curVehicle.OnRefill();
+                    AudioManager.Instance.PlaySE("GasStation/meter_up");
                     shape.ChangeSprite("wait");
                     // Correctness is the only score. It is fixed here and later read by RESULT,
                     // CHANGE and TSGasShape.
@@ -445,14 +443,14 @@ public class GasStateManager : MonoBehaviour
         //randomnize
         nozzleObjList.ShuffleList();
 
-        // The correct nozzle is moved to index 0 or 1, so it never lands on the right-hand slot
-        // after the shuffle. Each group array needs at least three entries for the loop below.
+        // The correct nozzle is moved to index 0, 1 or 2. Each group array needs at least three
+        // entries for the loop below.
         int randCache = UnityEngine.Random.Range(0, nozzleObjList.Count());
         TSGasNozzle correctNozzleObj = nozzleObjList[randCache];
         curGasType = correctNozzleObj.gType;
 
         nozzleObjList.RemoveAt(randCache);//取り除く
-        int randCache2 = UnityEngine.Random.Range(0, 2);
+        int randCache2 = UnityEngine.Random.Range(0, 3);
         nozzleObjList.Insert(randCache2, correctNozzleObj);//指定したインデックスに挿入する
 
         curNozzleMakerList = new List<GameObject>();

@@ -184,6 +184,7 @@ public class TSFlowerBand : TSBehaviour
         {
             soc.PlayCurrentSequence();
             handle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(myBandPart, handle, AudioPlayOption.Loop);
+            SingletonMonoBehaviour<AudioManager>.Instance.SetPitchSE(handle, fsm.pitch);
         }
     }
 

@@ -24,6 +24,7 @@ public class TSFlowerBandShape : TSFlowerBand
 
     override protected void OnTouchBegan(PointerEventData eventData)
     {
+        bool wasOnStage = myStage != null;
         base.OnTouchBegan(eventData);
 
         // Speaks only when touched while at home.
@@ -32,7 +33,7 @@ public class TSFlowerBandShape : TSFlowerBand
             string voiceName = Random.value > 0.5f ? "Florist/_NA/tanani" : "Florist/_NA/torikago";
             voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
         }
-        if (myStage == null)
+        if (!wasOnStage)
         {
             string actName = Random.value > 0.5f ? "act1" : "act2";
             soc.PlaySequence(actName);
