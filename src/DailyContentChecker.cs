@@ -101,7 +101,7 @@ public class DailyContentChecker : MonoBehaviour {
         long ticks = System.DateTime.Today.Ticks;  // 現在の日付取得
         long datenum = ticks / (10000L * 1000);     // Ticksを秒単位の値に確度を落とす
         // There are 10,000,000 ticks in a second and 86,400 seconds in a day. For example, day
-        // 738,000 with 7 items gives index 738000 % 7 = 1.
+        // 738,000 with 7 items gives index 738000 % 7 = 4.
         long daycount = (datenum / (60L * 60 * 24));    // 秒単位の値から「日」を計算する
         int index = (int)(daycount % orderdContentList.Count); // 「日」にリスト数から余剰計算
         return orderdContentList[index];
