@@ -48,13 +48,14 @@ namespace UnityEngine
             return true;
         }
 
-        internal static IEnumerable<MonoBehaviour> LiveBehaviours()
+        /// <summary>The live components of type T on active objects (behaviours only while enabled), in creation order.</summary>
+        internal static IEnumerable<T> Live<T>() where T : Component
         {
             foreach (var go in objects.ToArray())
                 foreach (var c in go.components.ToArray())
                 {
-                    var mb = c as MonoBehaviour;
-                    if (mb != null && !mb.destroyed && mb.enabled && go.activeInHierarchy) yield return mb;
+                    var b = c as Behaviour;
+                    if (!c.destroyed && c is T && (b == null || b.enabled) && go.activeInHierarchy) yield return (T)c;
                 }
         }
 
@@ -64,7 +65,7 @@ namespace UnityEngine
             while (any)
             {
                 any = false;
-                foreach (var mb in LiveBehaviours())
+                foreach (var mb in Live<MonoBehaviour>())
                 {
                     if (mb.started || !mb.awoken) continue;
                     mb.started = true; any = true;
@@ -75,7 +76,7 @@ namespace UnityEngine
 
         static void Broadcast(string message)
         {
-            foreach (var mb in LiveBehaviours())
+            foreach (var mb in Live<MonoBehaviour>())
                 if (mb.started && mb.isActiveAndEnabled) SendMessageTo(mb, message);
         }
 

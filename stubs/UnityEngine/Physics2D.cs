@@ -238,23 +238,12 @@ namespace UnityEngine
 
         internal static void ResetState() { gravity = new Vector2(0, -9.81f); contacts.Clear(); }
 
-        static IEnumerable<T> Live<T>() where T : Component
-        {
-            foreach (var go in Engine.objects.ToArray())
-                if (go.activeInHierarchy)
-                    foreach (var c in go.components.ToArray())
-                    {
-                        var b = c as Behaviour;
-                        if (!c.destroyed && c is T && (b == null || b.enabled)) yield return (T)c;
-                    }
-        }
-
         /// <summary>One fixed step: integrate the bodies, then raise contact messages for overlapping pairs.</summary>
         internal static void Simulate(float dt)
         {
-            foreach (var rb in Live<Rigidbody2D>().ToList()) if (!rb.destroyed) rb.Step(dt);
+            foreach (var rb in Engine.Live<Rigidbody2D>().ToList()) if (!rb.destroyed) rb.Step(dt);
 
-            var cols = Live<Collider2D>().Select(c => new { c, rb = c.attachedRigidbody, s = c.Shape() }).ToList();
+            var cols = Engine.Live<Collider2D>().Select(c => new { c, rb = c.attachedRigidbody, s = c.Shape() }).ToList();
             var events = new List<KeyValuePair<string, Contact>>();
             foreach (var ct in contacts.Values) ct.seen = false;
             for (int i = 0; i < cols.Count; i++)
@@ -309,7 +298,7 @@ namespace UnityEngine
         {
             var d = direction.normalized;
             var hits = new List<RaycastHit2D>();
-            foreach (var c in Live<Collider2D>())
+            foreach (var c in Engine.Live<Collider2D>())
             {
                 if (c.gameObject.layer == IgnoreRaycastLayer) continue;
                 var s = c.Shape();

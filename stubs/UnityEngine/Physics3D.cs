@@ -40,34 +40,29 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             var dir = direction.normalized;
             float best = maxDistance;
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var c in Engine.Live<Collider>())
             {
-                if (!go.activeInHierarchy || go.layer == 2) continue;
-                foreach (var comp in go.components.ToArray())
+                if (c.gameObject.layer == 2) continue;
+                var t = c.transform;
+                Vector3 lo = t.InverseTransformPoint(origin), ld = t.InverseTransformPoint(origin + dir) - lo;
+                var box = c.LocalBox;
+                float[] o = { lo.x, lo.y, lo.z }, d = { ld.x, ld.y, ld.z }, mn = { box.min.x, box.min.y, box.min.z }, mx = { box.max.x, box.max.y, box.max.z };
+                float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+                for (int i = 0; i < 3; i++)
                 {
-                    var c = comp as Collider;
-                    if (c == null || c.destroyed || !c.enabled) continue;
-                    var t = c.transform;
-                    Vector3 lo = t.InverseTransformPoint(origin), ld = t.InverseTransformPoint(origin + dir) - lo;
-                    var box = c.LocalBox;
-                    float[] o = { lo.x, lo.y, lo.z }, d = { ld.x, ld.y, ld.z }, mn = { box.min.x, box.min.y, box.min.z }, mx = { box.max.x, box.max.y, box.max.z };
-                    float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
-                    for (int i = 0; i < 3; i++)
-                    {
-                        if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < mn[i] || o[i] > mx[i]) exit = -1; continue; }
-                        float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
-                        enter = Math.Max(enter, Math.Min(t1, t2));
-                        exit = Math.Min(exit, Math.Max(t1, t2));
-                    }
-                    if (enter > exit || enter < 0 || enter > best) continue;
-                    best = enter;
-                    var local = lo + ld * enter;
-                    hitInfo = new RaycastHit
-                    {
-                        point = origin + dir * enter, distance = enter, collider = c,
-                        textureCoord = c is MeshCollider ? new Vector2(local.x + 0.5f, local.y + 0.5f) : Vector2.zero,
-                    };
+                    if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < mn[i] || o[i] > mx[i]) exit = -1; continue; }
+                    float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
+                    enter = Math.Max(enter, Math.Min(t1, t2));
+                    exit = Math.Min(exit, Math.Max(t1, t2));
                 }
+                if (enter > exit || enter < 0 || enter > best) continue;
+                best = enter;
+                var local = lo + ld * enter;
+                hitInfo = new RaycastHit
+                {
+                    point = origin + dir * enter, distance = enter, collider = c,
+                    textureCoord = c is MeshCollider ? new Vector2(local.x + 0.5f, local.y + 0.5f) : Vector2.zero,
+                };
             }
             return hitInfo.collider != null;
         }

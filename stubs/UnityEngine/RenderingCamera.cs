@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Camera and Screen: the view volume, Screen/Viewport/World conversions, Camera.main and
 // rendering into a RenderTexture (which, as nothing is drawn, only clears it to the background colour).
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -32,11 +33,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var go in Engine.objects)
-                    if (go.activeInHierarchy && go.tag == "MainCamera")
-                        foreach (var c in go.components)
-                            if (c is Camera && !c.destroyed && ((Camera)c).enabled) return (Camera)c;
-                return null;
+                return Engine.Live<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
             }
         }
 
