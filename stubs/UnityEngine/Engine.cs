@@ -14,13 +14,13 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> assets = new List<ScriptableObject>();
         internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<ValueTuple<Type, string, int>, MethodInfo> methodCache = new Dictionary<ValueTuple<Type, string, int>, MethodInfo>();
 
         internal class InvokeEntry { public MonoBehaviour owner; public string method; public float due, rate; }
 
         internal static MethodInfo FindMethod(Type type, string name, int argc)
         {
-            var key = type.FullName + ":" + name + ":" + argc;
+            var key = ValueTuple.Create(type, name, argc);
             MethodInfo m;
             if (methodCache.TryGetValue(key, out m)) return m;
             for (var t = type; t != null && t != typeof(object) && m == null; t = t.BaseType)
