@@ -136,10 +136,9 @@ Debug.Log("Setup2");
 				vec => Physics2D.RaycastAll(vec + (Vector2)curPatient.transform.position, Vector2.zero).
 					Where(
 						obj => {
-							// Comparing a component to true uses Unity's bool conversion, so this
-							// keeps hits that have any DoctorPatientBehaviour parent.
-							bool myself = true;
-							return obj.collider.gameObject.GetComponentInParent<DoctorPatientBehaviour>() == myself;
+							// Only this patient's colliders count; the previous patient is destroyed at the
+							// end of this frame and still answers.
+							return obj.collider.gameObject.GetComponentInParent<DoctorPatientBehaviour>() == curPatient;
 						}
 					).Count() > 0
 			).ToList();

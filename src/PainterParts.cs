@@ -53,7 +53,7 @@ public class PainterParts : MonoBehaviour
     /// </summary>
     public void SetUp(float dis)
     {
-        initX = transform.localPosition.x;
+        initX = transform.localPosition.x - moveTgt.GetComponent<TSPositionSnapLocal>().GetTgtPosition().x;
         loopDistance = dis;
 
 

@@ -33,9 +33,12 @@ public class DoctorTests
         var patients = new List<DoctorPatientBehaviour>();
         foreach (var name in new[] { "patientA", "patientB" })
         {
+            bool shifted = name == "patientA"; // A's body lies right of B's, and its virus range reaches over B's
             var p = World.Inactive(name, null, typeof(ActiveObjectSelector), typeof(DoctorPatientBehaviour));
-            p.GetComponent<DoctorPatientBehaviour>().Set("_virusPrefab", new[] { virus.GetComponent<DoctorVirusBehaviour>() }).Set("_virusRangeRect", new Vector2(1.5f, 2.5f));
-            Child("body", p, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().size = new Vector2(4, 6);
+            p.GetComponent<DoctorPatientBehaviour>().Set("_virusPrefab", new[] { virus.GetComponent<DoctorVirusBehaviour>() }).Set("_virusRangeRect", new Vector2(shifted ? 3 : 1.5f, 2.5f));
+            var body = Child("body", p, typeof(BoxCollider2D));
+            body.GetComponent<BoxCollider2D>().size = new Vector2(4, 6);
+            body.transform.localPosition = new Vector3(shifted ? 1.5f : 0, 0, 0);
             Selector(p.GetComponent<ActiveObjectSelector>(), "sick", "cured");
             patients.Add(EngineHost.MakePrefab(p.GetComponent<DoctorPatientBehaviour>()));
         }
@@ -135,6 +138,8 @@ public class DoctorTests
         Assert.NotEqual(first.name, Patient.name);
         Assert.True(World.StepUntil(() => main.state == State.SEARCH, 120), "the next patient is searched");
         Assert.NotEmpty(main.curVirusList);
+        Assert.All(main.curVirusList, v => Assert.Contains(Physics2D.RaycastAll(v.transform.position, Vector2.zero),
+            h => h.collider.transform.parent == Patient.transform)); // on its own body, not on the last patient's
     }
 
     [Fact]

@@ -137,6 +137,8 @@ public class PainterTests
         EngineHost.StepSeconds(1.1f);
         Assert.Equal(PainterMain.SceneState.PAINT, main.state);
         Assert.Equal(0, pose.curObjIndex);
+        foreach (var l in Lists)
+            Assert.Equal(0f, group.Get<List<PainterParts>>(l)[0].transform.localPosition.x, 3); // wherever the last swipe left the strip
         Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
     }
 
