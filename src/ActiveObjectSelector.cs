@@ -71,11 +71,13 @@ public class ActiveObjectSelector : MonoBehaviour {
 		}
 	}
 	public void SelectNextObject(){
-		// Wraps past the end, e.g. index 2 of 3 goes to 0; assumes curObj is already set.
+		// Wraps past the end, e.g. index 2 of 3 goes to 0.
 		curObjIndex = (curObjIndex + 1) % objArray.Length;
 		var tgt = objArray [curObjIndex];
 		if (tgt != null) {
-			curObj.SetActive (false);
+			if (curObj != null) {
+				curObj.SetActive (false);
+			}
 			curObj = tgt;
 			curObj.SetActive (true);
 		}

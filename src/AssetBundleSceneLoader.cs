@@ -303,6 +303,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 				File.WriteAllBytes(dstPath, www.bytes);
 				result = true;
 			}
+			www.Dispose();
 		}
 		else
 		{

@@ -104,16 +104,15 @@ public class DialogWindow : SingletonMonoBehaviour<DialogWindow>
 
     public void OnButtonClick(bool yes)
     {
+        // Hidden and cleared before the callback runs, so a callback that opens a new dialog keeps
+        // it shown with its own callback.
+        _Hide();
         if (onResult != null)
         {
-            // The callback is cleared before it runs, so a callback that opens a new dialog keeps
-            // its own callback.
             var cb = onResult;
             this.onResult = null;
             cb(yes);
         }
-
-        _Hide();
     }
 
     public static void Show(string title, string message, string[] buttonLabels, DialogType type, Action<bool> onResult)

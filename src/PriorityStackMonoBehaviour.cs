@@ -18,7 +18,7 @@ public class PriorityStackMonoBehaviour<T> : MonoBehaviour
 		get
 		{
 			var instances = FindObjectsOfType<T>();
-			var instance = instances.OrderByDescending( x => x.priorityNumber ).First();
+			var instance = instances.OrderByDescending( x => x.priorityNumber ).FirstOrDefault();
 			return instance;
 		}
 	}
@@ -31,7 +31,7 @@ public class PriorityStackMonoBehaviour<T> : MonoBehaviour
 		}
 		else
 		{
-			this.priorityNumber = FindObjectsOfType<AndroidBackButton>().Max<AndroidBackButton>(x => x.priorityNumber) + 1;
+			this.priorityNumber = FindObjectsOfType<T>().Max<T>(x => x.priorityNumber) + 1;
 		}
 	}
 }

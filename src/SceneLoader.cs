@@ -133,13 +133,13 @@ public class SceneLoader : SingletonMonoBehaviour<SceneLoader>
 
 	void Update()
 	{
-		// Example: with 0.5 and steady 0.1 s frames, duration turns negative after about six
-		// frames, and activation is then allowed.
+		// Example: with 0.5 and steady 0.1 s frames, duration reaches zero or below after about
+		// five frames, and activation is then allowed.
 		if( currentLoad != null && 0 < currentLoad.duration )
 		{
 			currentLoad.duration -= Time.deltaTime;
 
-			if( currentLoad.duration < 0 && currentLoad.operation != null )
+			if( currentLoad.duration <= 0 && currentLoad.operation != null )
 			{
 				currentLoad.operation.allowSceneActivation = true;
 			}

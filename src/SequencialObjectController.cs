@@ -155,9 +155,9 @@ public class SequencialObjectController : MonoBehaviour
 			ChangeVisible(curSeqObj.objList[curObjectIndex], false);
 
 			// Skips several frames at once after a long frame, and keeps the leftover time so the
-			// rate does not drift.
+			// rate does not drift; a non-looping sequence stops at its last frame.
 			int diff = Mathf.FloorToInt(time / timePerAnimation);
-			curObjectIndex = (curObjectIndex + diff) % curSeqObj.objList.Length;
+			curObjectIndex = curSeqObj.loopable ? (curObjectIndex + diff) % curSeqObj.objList.Length : Mathf.Min(curObjectIndex + diff, curSeqObj.objList.Length - 1);
 			ChangeVisible(curSeqObj.objList[curObjectIndex], true);
 			time -= (diff * timePerAnimation );
 
@@ -267,6 +267,7 @@ public class SequencialObjectController : MonoBehaviour
 			ChangeVisible(curObj,false);
 		}
 		curObj = curSeqObj.objList[i];
+		curObjectIndex = i;
 		ChangeVisible(curSeqObj.objList[i],true);
 	}
 

@@ -49,7 +49,7 @@ public static class TSCallEvent
         }
         if (recursive)
         {
-            foreach (Transform child in target.GetComponentsInChildren<Transform>())
+            foreach (Transform child in target.transform)
             {
                 Execute(child.gameObject, eventType, recursive, eventData);
             }

@@ -70,9 +70,8 @@ public class TSDragableLimitedLocal : TSDragable
 	protected override void ReleaseUpdate()
 	{
 		Vector2 tmp = transform.localPosition;
-		// When setDefaultOnAwake is off the offset is taken from the local origin rather than from
-		// defPos, though defPos is still added back below.
-		if( setDefaultOnAwake ) tmp -= defPos;
+		// Offset from defPos, clamped and added back below.
+		tmp -= defPos;
 		if( tmp.x > limitDistance.x )	tmp.x = limitDistance.x;
 		if( tmp.x < -limitDistance.x )	tmp.x = -limitDistance.x;
 		if( tmp.y > limitDistance.y )	tmp.y = limitDistance.y;

@@ -92,9 +92,9 @@ public class TSDragableOther : TSDragable
 		if( releaseToRuturnPos )
 		{
 			target.transform.position = tgtDefPos;
-			// Checks this object's Rigidbody2D, not the target's.
-			if( releaseToStop && GetComponent<Rigidbody2D>() )
-				GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+			// The returned target's own Rigidbody2D is stopped.
+			if( releaseToStop && target.GetComponent<Rigidbody2D>() )
+				target.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		}
 		target.OnPointerUp( eventData );
 	}

@@ -31,6 +31,8 @@ public class TSElement : TSBase
     void OnDisable()
     {
         isGrabbed = false;
+        // A single-grab element disabled while held lets the next one be grabbed.
+        if (TSElementSingle.grabbedElement == this) { TSElementSingle.grabbedElement = null; }
     }
     #endregion
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -14,6 +15,8 @@ public class TSSortingBegin : TSCommon
 	
 	private string defLayerName;
 	private int defOrderNum;
+	// Each child's own layer and order at touch start, for its restore.
+	private Dictionary<SpriteRenderer, KeyValuePair<string, int>> childDefSorts = new Dictionary<SpriteRenderer, KeyValuePair<string, int>>();
 
 	[SerializeField]
 	private bool relativeMode;
@@ -23,8 +26,7 @@ public class TSSortingBegin : TSCommon
 	
 	private void Start()
 	{
-		// Defaults come from this object's renderer only; in children mode every child is restored
-		// to these same values.
+		// Defaults come from this object's renderer; in children mode each child keeps its own.
 		defLayerName = spriteRenderer.sortingLayerName;
 		defOrderNum = spriteRenderer.sortingOrder;
 	}
@@ -35,6 +37,7 @@ public class TSSortingBegin : TSCommon
 		{
 			foreach( var e in GetComponentsInChildren<SpriteRenderer>() )
 			{
+				childDefSorts[ e ] = new KeyValuePair<string, int>( e.sortingLayerName, e.sortingOrder );
 				ChangeSort( e );
 			}
 		}
@@ -48,14 +51,15 @@ public class TSSortingBegin : TSCommon
 	{
 		if( affectChildren )
 		{
-			foreach( var e in GetComponentsInChildren<SpriteRenderer>() )
+			foreach( var e in childDefSorts )
 			{
-				ReturnSort( e );
+				ReturnSort( e.Key, e.Value.Key, e.Value.Value );
 			}
+			childDefSorts.Clear();
 		}
 		else
 		{
-			ReturnSort( spriteRenderer );
+			ReturnSort( spriteRenderer, defLayerName, defOrderNum );
 		}
 	}
 	
@@ -67,10 +71,10 @@ public class TSSortingBegin : TSCommon
 		if( relativeMode == true ) sr.sortingOrder += orderInLayer;
 		else 					   sr.sortingOrder  = orderInLayer;
 	}
-	private void ReturnSort( SpriteRenderer sr )
+	private void ReturnSort( SpriteRenderer sr, string defLayer, int defOrder )
 	{
-		sr.sortingLayerName = defLayerName;
+		sr.sortingLayerName = defLayer;
 		if( relativeMode == true ) sr.sortingOrder -= orderInLayer;
-		else 					   sr.sortingOrder  = defOrderNum;
+		else 					   sr.sortingOrder  = defOrder;
 	}
 }

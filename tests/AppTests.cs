@@ -120,6 +120,15 @@ public class AppTests
         Tap("Yes");
         Assert.True(EngineHost.QuitRequested);
 
+        bool? answer = null;
+        DialogWindow.Show("", "", DialogWindow.DefaultOkButtonLabels, DialogWindow.DialogType.OK,
+            _ => DialogWindow.Show("", "", DialogWindow.DefaultYesNoButtonLabels, DialogWindow.DialogType.YesNo, yes => answer = yes));
+        EngineHost.Step();
+        Tap("OK");
+        Assert.True(DialogWindow.Instance.Showing, "a dialog opened from a button's callback stays up");
+        Tap("Yes");
+        Assert.True(answer);
+
         DialogWindow.Show("", "", null, DialogWindow.DialogType.Indicator, null);
         EngineHost.StepSeconds(0.5f);
         Assert.Equal(270f, GameObject.Find("Indicator").transform.eulerAngles.z, 0);
@@ -245,5 +254,14 @@ public class AppTests
         Back();
         Assert.Equal(new[] { 2, 1 }, calls);
         Assert.Same(buttons[1].GetComponent<AndroidBackButton>(), AndroidBackButton.Instance);
+
+        foreach (var b in buttons) b.SetActive(false);
+        Assert.Null(AndroidBackButton.Instance);
+        World.Make("stack0", Vector3.zero, typeof(OtherStack));
+        var newest = World.Make("stack1", Vector3.zero, typeof(OtherStack)).GetComponent<OtherStack>();
+        Assert.Same(newest, OtherStack.Instance);
     }
+
+    /// <summary>A priority stack of another type than the back button's.</summary>
+    class OtherStack : PriorityStackMonoBehaviour<OtherStack> { }
 }

@@ -40,6 +40,11 @@ public class CoreTests
         Assert.Equal("SceneA", loader.currentLevel.name);
         Assert.True(loader, "the loader survives the load");
         Assert.Equal(SceneLoader.RequestResult.Success, loader.LoadLevelAsync("Boot"));
+
+        Assert.True(World.StepUntil(() => completed.Count > 1, 10));
+        var oneFrame = new SceneLoader.LoadRequest { level = new SceneLoader.Level { name = "SceneA" }, duration = Time.deltaTime };
+        Assert.Equal(SceneLoader.RequestResult.Success, loader.LoadLevelAsync(oneFrame));
+        Assert.True(World.StepUntil(() => completed.Count > 2, 10), "a delay that one frame uses up exactly");
     }
 
     [Fact]
@@ -81,5 +86,26 @@ public class CoreTests
         Assert.False(element.isGrabbed);
         EngineHost.Step();
         Assert.Null(element.Pointer);
+    }
+
+    [Fact]
+    public void SingleGrabElementDisabledWhileHeldLetsAnotherBeGrabbed()
+    {
+        World.Camera2D();
+        var held = World.Make("held", new Vector3(-2, 0, 0), typeof(BoxCollider2D), typeof(TSElementSingle)).GetComponent<TSElementSingle>();
+        var other = World.Make("other", new Vector3(2, 0, 0), typeof(BoxCollider2D), typeof(TSElementSingle)).GetComponent<TSElementSingle>();
+        EngineHost.PressAt(0, held.transform.position);
+        EngineHost.Step();
+        EngineHost.PressAt(1, other.transform.position);
+        EngineHost.Step();
+        Assert.True(held.isGrabbed);
+        Assert.False(other.isGrabbed, "one single-grab element at a time");
+
+        held.enabled = false;
+        EngineHost.ReleasePointer(1);
+        EngineHost.Step();
+        EngineHost.PressAt(1, other.transform.position);
+        EngineHost.Step();
+        Assert.True(other.isGrabbed);
     }
 }

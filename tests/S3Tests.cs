@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using AWSHelper;
+using Amazon.S3.Model;
 using UnityEngine;
 using Xunit;
 using Result = AWSHelper.S3.DownloadAndSaveResult;
@@ -56,13 +57,14 @@ public class S3Tests : IDisposable
         Assert.Empty(results);
         Assert.True(World.StepUntil(() => results.Count > 0, 10));
         Assert.Equal(data, File.ReadAllBytes(path));
+        Assert.False(s3.Get<GetObjectResponse>("response").ResponseStream.CanRead, "the response stream is released");
         EngineHost.Step(3);
         Assert.Equal(new[] { Result.Success }, results.ToArray());
         Assert.Equal(Result.Success, s3.Result);
     }
 
     [Fact]
-    public void NoConnectionAnswersAtOnceAMissingObjectTimesOutAndACancelSavesNothing()
+    public void NoConnectionOrAMissingObjectFailAtOnceNoTimeLeftTimesOutAndACancelSavesNothing()
     {
         var path = Path.Combine(tmp, "saved");
         EngineHost.InternetReachability = NetworkReachability.NotReachable;
@@ -72,9 +74,11 @@ public class S3Tests : IDisposable
         results.Clear();
         EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Download(Key, path, 1);
-        EngineHost.StepSeconds(0.9f);
-        Assert.Empty(results);
-        EngineHost.StepSeconds(0.2f);
+        EngineHost.Step(3);
+        Assert.Equal(new[] { Result.FailureNoConnection }, results.ToArray());
+
+        results.Clear();
+        Download(Key, path, 0);
         Assert.Equal(new[] { Result.FaulureTimeout }, results.ToArray());
 
         results.Clear();

@@ -207,10 +207,9 @@ public class ShopTests : IDisposable
 
         EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Dialog.OnButtonClick(true);
-        EngineHost.StepSeconds(0.9f);
+        EngineHost.Step();
         Assert.Equal(DialogWindow.DialogType.Indicator, Dialog.currentType);
-        EngineHost.StepSeconds(0.2f);
-        Assert.Equal(DialogWindow.DialogType.OK, Dialog.currentType);
+        Assert.True(World.StepUntil(() => Dialog.currentType == DialogWindow.DialogType.OK, 5), "a missing object fails before the limit");
         Assert.False(File.Exists(Persistent("forest-android-1.0.0")));
 
         Write(S3Object("forest-android-1.0.0"), "Forest");

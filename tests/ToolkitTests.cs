@@ -122,6 +122,80 @@ public class ToolkitTests
     }
 
     [Fact]
+    public void DragOnAHandleMovesItsTargetWhichReturnsAndStopsOnRelease()
+    {
+        World.Camera2D();
+        var target = Body(new Vector3(3, 0, 0));
+        target.gameObject.SetActive(true);
+        var handle = World.Inactive("handle", null, typeof(BoxCollider2D), typeof(TSElement), typeof(TSDragableOther));
+        handle.GetComponent<TSDragableOther>().Set("dragTarget", target.GetComponent<TSElement>())
+            .Set("releaseToRuturnPos", true).Set("releaseToStop", true);
+        handle.SetActive(true);
+
+        EngineHost.PressAt(0, Vector3.zero);
+        EngineHost.Step();
+        EngineHost.MoveTo(0, new Vector3(0, 2, 0));
+        EngineHost.Step(5);
+        Assert.True(target.transform.position.y > 0.5f);
+        target.velocity = new Vector2(0, 5);
+        EngineHost.ReleasePointer(0);
+        EngineHost.Step();
+        Assert.Equal(Vector2.zero, target.velocity);
+        Assert.Equal(new Vector3(3, 0, 0), target.transform.position);
+    }
+
+    [Fact]
+    public void LimitedLocalBodyWithAGivenDefaultPositionStaysThereWhenReleased()
+    {
+        var rb = Body(new Vector3(2, 0, 0), typeof(TSDragableLimitedLocal));
+        rb.GetComponent<TSDragableLimitedLocal>().Set("setDefaultOnAwake", false)
+            .Set("defPos", new Vector2(2, 0)).Set("limitDistance", new Vector2(0.5f, 0.5f));
+        rb.gameObject.SetActive(true);
+        EngineHost.Step(3);
+        Assert.Equal(new Vector3(2, 0, 0), rb.transform.localPosition);
+    }
+
+    [Fact]
+    public void SortingBeginRaisesTheChildrenWhileTouchedAndRestoresEachOwnOrder()
+    {
+        World.Camera2D();
+        var card = World.Inactive("card", null, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(TSElement), typeof(TSSortingBegin));
+        card.GetComponent<TSSortingBegin>().Set("layerName", "Front").Set("orderInLayer", 50).Set("affectChildren", true);
+        var child = World.Inactive("child", card.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        child.sortingLayerName = "Back";
+        child.sortingOrder = 3;
+        child.gameObject.SetActive(true);
+        card.SetActive(true);
+
+        EngineHost.PressAt(0, Vector3.zero);
+        EngineHost.Step();
+        Assert.Equal("Front", child.sortingLayerName);
+        Assert.Equal(50, child.sortingOrder);
+        EngineHost.ReleasePointer(0);
+        EngineHost.Step();
+        Assert.Equal("Back", child.sortingLayerName);
+        Assert.Equal(3, child.sortingOrder);
+        Assert.Equal(0, card.GetComponent<SpriteRenderer>().sortingOrder);
+    }
+
+    [Fact]
+    public void PausedSequenceResumesFromTheSelectedFrame()
+    {
+        var frames = Enumerable.Range(0, 4).Select(i => World.Make("frame" + i, Vector3.zero, typeof(SpriteRenderer))).ToArray();
+        var go = World.Inactive("walker");
+        var soc = go.AddComponent<SequencialObjectController>();
+        soc.seqObjList = new[] { new SequencialObject { name = "walk", objList = frames, loopable = true, fps = 10 } };
+        soc.awakeSeq = "walk";
+        go.SetActive(true);
+
+        soc.PauseSequence(true, 2);
+        EngineHost.Step(10);
+        soc.PauseSequence(false);
+        EngineHost.StepSeconds(0.12f);
+        Assert.Equal(new[] { false, false, false, true }, frames.Select(f => f.GetComponent<SpriteRenderer>().enabled).ToArray());
+    }
+
+    [Fact]
     public void RotatedBodyTurnsTheShortWayAcrossTheBackAndScaleSnapsOnEveryAxis()
     {
         World.Camera2D();
@@ -179,6 +253,24 @@ public class ToolkitTests
         Assert.True(element.isGrabbed);
         EngineHost.StepSeconds(0.2f);
         Assert.False(element.isGrabbed);
+    }
+
+    [Fact]
+    public void RecursiveCallEventReachesTheTargetAndEachDescendantOnce()
+    {
+        var calls = new System.Collections.Generic.List<string>();
+        Transform parent = null;
+        foreach (var name in new[] { "root", "child", "grandchild" })
+        {
+            var go = World.Inactive(name, parent, typeof(TSElement), typeof(TSMessage));
+            var began = new TSMessage.MessageEvent();
+            began.AddListener(e => calls.Add(name));
+            go.GetComponent<TSMessage>().dataList = new[] { new TSMessage.MessageData { eventType = TSEventType.TouchBegan, messageEvent = began } };
+            go.SetActive(true);
+            parent = go.transform;
+        }
+        TSCallEvent.Execute(GameObject.Find("root"), TSEventType.TouchBegan, true);
+        Assert.Equal(new[] { "root", "child", "grandchild" }, calls);
     }
 
     static int Painted(Texture2D tex) { return tex.GetPixels().Count(c => c.r < 1); }

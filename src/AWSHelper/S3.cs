@@ -45,6 +45,10 @@ namespace AWSHelper {
         /// </summary>
         GetObjectResponse response;
         /// <summary>
+        /// Set when the request has answered, with a response or with an error.
+        /// </summary>
+        bool received;
+        /// <summary>
         /// Download canceled flag
         /// </summary>
 		bool cancelled;
@@ -88,10 +92,12 @@ namespace AWSHelper {
         /// Download キャンセル
         /// </summary>
         public void Cancel() {
-            // Both the wait loop and the copy loop check this flag on their next frame.
+            // Both the wait loop and the copy loop check this flag on their next frame; the next
+            // download starts afresh with a new client.
             cancelled = true;
             if (_s3Client != null) {
                 _s3Client.Dispose();
+                _s3Client = null;
             }
         }
 
@@ -145,23 +151,26 @@ namespace AWSHelper {
 			Debug.Log("srcpath:" + objetName);
 			Debug.Log("destpath:" + savePath);
 			
-			// Cleared so the wait loop below ends only on this request's response.
+			// Cleared so the wait loop below ends only on this request's answer.
 			response = null;
+			received = false;
+			cancelled = false;
             Client.GetObjectAsync(S3BucketName, objetName, (AmazonServiceResult<GetObjectRequest, GetObjectResponse> responseObj) => {
                 this.response = responseObj.Response;
+                this.received = true;
             });
             // 受信まで待つ
             float totalTime = 0;
             // Time is summed from frame deltas in seconds, so at 60 frames per second the default
             // 180-second limit is about 10800 frames.
-            while (totalTime < timeOut && this.response == null && !cancelled)
+            while (totalTime < timeOut && !received && !cancelled)
             {
                 totalTime += Time.deltaTime;
                 yield return null;
             }
 
             // タイムアウト
-            if (totalTime > timeOut) {
+            if (totalTime >= timeOut && !received) {
 				// Timeout is checked before cancellation, so a cancel arriving after the limit is
 				// reported as a timeout.
 				Result = DownloadAndSaveResult.FaulureTimeout;
@@ -174,6 +183,13 @@ namespace AWSHelper {
 				callback (Result);
                 yield break;
             }
+            // A failed request (no connection, access denied, missing object) answers without a
+            // response.
+            if (this.response == null) {
+				Result = DownloadAndSaveResult.FailureNoConnection;
+				callback (Result);
+                yield break;
+            }
             // 保存処理
             FileStream fs = null;
             try {
@@ -182,6 +198,7 @@ namespace AWSHelper {
                 fs = new FileStream(savePath, FileMode.Create, FileAccess.Write);
             }
             catch {
+                this.response.ResponseStream.Dispose();
 				Result = DownloadAndSaveResult.FailureCanNotSave;
 				callback (Result);
                 yield break;
@@ -189,16 +206,24 @@ namespace AWSHelper {
             // 102400 bytes is 100 KiB read per call.
             var readData = new byte[102400];
             float stump = Time.time;
+            bool failed = false;
             while (!cancelled)
             {
-                // Reads synchronously from the response stream, returning at most the buffer size
-                // per call.
-                int readSize = this.response.ResponseStream.Read(readData, 0, readData.Length);
-                // Read returns 0 only at the end of the stream, which ends the copy.
-                if (readSize == 0) {
+                int readSize;
+                try {
+                    // Reads synchronously from the response stream, returning at most the buffer
+                    // size per call.
+                    readSize = this.response.ResponseStream.Read(readData, 0, readData.Length);
+                    // Read returns 0 only at the end of the stream, which ends the copy.
+                    if (readSize == 0) {
+                        break;
+                    }
+                    fs.Write(readData, 0, readSize);
+                }
+                catch {
+                    failed = true;
                     break;
                 }
-                fs.Write(readData, 0, readSize);
 
                 // 読み込みが速すぎると処理が落ちるので１フレーム当たりの時間で処理を区切る
                 if (Time.time - stump > 0.016f) {
@@ -207,13 +232,16 @@ namespace AWSHelper {
                 }
             }
 
-            if (cancelled) {
-                // On cancellation the partial file is closed and deleted, and the callback is not
-                // invoked.
+            this.response.ResponseStream.Dispose();
+            if (cancelled || failed) {
+                // On cancellation or a failed read or write the partial file is closed and deleted
+                // before the callback.
                 fs.Dispose();
                 // 跡片付け
                 FileInfo fi = new FileInfo(savePath);
                 fi.Delete();
+                Result = cancelled ? DownloadAndSaveResult.Cancelled : DownloadAndSaveResult.FailureCanNotSave;
+                callback(Result);
             }
             else {
                 fs.Close();
