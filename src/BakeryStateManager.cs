@@ -125,6 +125,7 @@ public class BakeryStateManager : MonoBehaviour {
 
 	void MakeBread(BreadType type) {
 		isSuprise = false;
+		curBread = null;
 		switch (type) {
 			case BreadType.CIRCLE:
 				curBreadPrefab = breadCircleArray[Random.Range(0, breadCircleArray.Length)];
@@ -154,9 +155,11 @@ public class BakeryStateManager : MonoBehaviour {
 
 	public void ShowBread(){
 		Instantiate<GameObject>(steamPrefab);
-		curBread.transform.position = breadTgtPos.position;
-		curBread.OnShown();
-		SpriteActivator.SetActiveSprite(curBread.gameObject, true);
+		if (curBread != null) {
+			curBread.transform.position = breadTgtPos.position;
+			curBread.OnShown();
+			SpriteActivator.SetActiveSprite(curBread.gameObject, true);
+		}
 		SpriteActivator.SetActiveTS(breadMaker.gameObject, false);
 		string clip = (Random.value>0.5f)?"Bakery/dou-n":"Bakery/microwave_bell";
 		AudioManager.Instance.PlaySE(clip);

@@ -176,11 +176,14 @@ public class CameramanMain : MonoBehaviour {
 	}
 
 	void RenderSuccessTexture(){
+		// Each shot replaces the last one, which is freed.
+		Destroy (successMaterial.mainTexture);
 		successMaterial.SetTexture ("_MainTex",
 			CameraTargetRenderTexture2Texture2D (renderCam));
 	}
 
 	void RenderFailTexture(){
+		Destroy (failMaterial.mainTexture);
 		failMaterial.SetTexture ("_MainTex", 
 			CameraTargetRenderTexture2Texture2D (renderCam));
 	}

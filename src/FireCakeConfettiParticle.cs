@@ -41,8 +41,12 @@ public class FireCakeConfettiParticle : MonoBehaviour {
 		if(++updateCount==lifeLength){
 			Destroy(this.gameObject,0);
 		}
+	}
 
-		Emit();
+	void OnTriggerEnter2D(Collider2D col){
+		// Lands where the water does: on the ground or a building.
+		if(col.gameObject.tag == "Fire_WaterCollision")
+			Emit();
 	}
 
 	/// <summary>

@@ -134,6 +134,8 @@ public class FireRescueeSprite : TSBehaviour {
 		if (!isRemain) {
 			SetIsFall(true);
 			GetComponent<Rigidbody2D>().gravityScale = 5f;
+			// The fall grows on from the base scale: gravityValue squared is 5.
+			gravityValue = Mathf.Sqrt(5f);
 		}
 	}
 

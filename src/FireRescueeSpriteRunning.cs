@@ -82,6 +82,8 @@ public class FireRescueeSpriteRunning : TSBehaviour {
 		// Releasing always drops the person with the base gravity scale.
 		SetIsFall(true);
 		GetComponent<Rigidbody2D>().gravityScale = 5f;
+		// The fall grows on from the base scale: gravityValue squared is 5.
+		gravityValue = Mathf.Sqrt(5f);
 	}
 
 	void OnCollisionEnter2D(Collision2D col){

@@ -353,13 +353,12 @@ public class GasStateManager : MonoBehaviour
 
     private void MakeCustomer()
     {
-        // This reset means the debug flag never forces a surprise.
-        surpriseDebug = false;
         GasCustomer surpriseCache;
         // The surprise chance grows by 0.1 with each normal customer and drops back to 0 after a
-        // surprise, so at most ten normals pass in a row.
+        // surprise, so at most ten normals pass in a row. The debug flag forces one surprise.
         if (UnityEngine.Random.value < surpriseRate || surpriseDebug)
         {
+            surpriseDebug = false;
             //surprise
             surpriseCache = surpriseCustomerArray[UnityEngine.Random.Range(0, surpriseCustomerArray.Length)];
             GameObject vObj = Instantiate(surpriseCache.vehicle.gameObject);

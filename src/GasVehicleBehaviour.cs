@@ -253,8 +253,8 @@ public class GasVehicleBehaviour : TSBehaviour
 
         float speed = Vector2.Distance(currentPos, prevWipePos);
 
-        // A short upward ray from the finger checks whether this vehicle's collider is under it.
-        RaycastHit2D hit = Physics2D.Raycast(currentPos, Vector2.up);
+        // A ray of no length at the finger checks whether this vehicle's collider is under it.
+        RaycastHit2D hit = Physics2D.Raycast(currentPos, Vector2.zero);
         if (hit.collider != null)
         {
             Debug.Log("col:" + hit.collider.name);

@@ -189,6 +189,7 @@ public class JanitorStateManager : MonoBehaviour {
 				// starts and stops.
 				this.gondola.AddForce ( -acceleration *100 );
 				this.prevVelocity = curVelocity;
+				this.prevPos = worldMoveTgt.transform.position;
 
 				if( worldMoveTgt.isMoving == false ){
 					// 無洗濯予定だったが移動が終了したタイミングでもういいよ！

@@ -29,12 +29,12 @@ public class PilotBuildsBehaviour : MonoBehaviour {
 	void Start(){
 		sm = FindObjectOfType<PilotStateManager>();
 
-		// Objects already in the scene keep defPos at zero and their sprite colour until the first
-		// Update.
+		this.defPos = transform.localPosition;
+
+		// Objects already in the scene keep their sprite colour until the first Update.
 		if (existOnAwake)
 			return;
 
-		this.defPos = transform.localPosition;
 		foreach (var item in GetComponentsInChildren<SpriteRenderer>()) {
 			item.color = Color.clear;
 		}

@@ -29,6 +29,8 @@ public class PoliceButton : TSBehaviour
 		main = FindObjectOfType<PoliceMain>();
 		sp = GetComponent<SpriteRenderer>();
 		tsss = GetComponent<TSScaleSnap>();
+		// A reloaded scene starts again with the left button expected.
+		lastTapArea = LastTapArea.RIGHT;
 		
 		// The button expected next is fully opaque; the other is half transparent.
 		if(thisButtonDirection == LastTapArea.LEFT)

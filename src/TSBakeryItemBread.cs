@@ -48,8 +48,8 @@ public class TSBakeryItemBread : TSBakeryItem {
 			}
 
 			// Finishes once 95% of the canvas is blank or after eight bites, whichever comes
-			// first.
-			if (_canvas.blankRate > 0.95f || biteCount <= 0) {
+			// first; only an eatable bread has a canvas.
+			if ((eatable && _canvas.blankRate > 0.95f) || biteCount <= 0) {
 				isRemain = false;
 				Destroy(this.transform.parent.gameObject, 3);
 				SpriteActivator.SetActiveSprite(gameObject, false);

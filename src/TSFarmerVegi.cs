@@ -278,7 +278,7 @@ public class TSFarmerVegi : TSBehaviour
                         tsd.SetDiffFromPivot(initialDif);
                         // Repositions so the grab offset held during stretching carries over to
                         // the drag.
-                        transform.position = eventData.GetWorldPosition() + (Vector3)initialDif;
+                        transform.position = eventData.GetWorldPosition() - (Vector3)initialDif;
                     }
                     tsrs.enabled = true;
                     Appear();

@@ -159,6 +159,20 @@ public class BakeryTests : IDisposable
     }
 
     [Fact]
+    public void ABreadThatIsNotEatableTakesTapsWithoutABite()
+    {
+        Build();
+        var bread = World.Inactive("bread", null, typeof(TSElement), typeof(TSBakeryItemBread), typeof(BoxCollider2D), typeof(SpriteRenderer));
+        bread.GetComponent<SpriteRenderer>().sortingOrder = 1;
+        sm.Set("breadCircleArray", new[] { EngineHost.MakePrefab(bread) });
+        ToMake();
+        Trace(Stroke(0, 1, 2));
+        Assert.True(Shown(Bread));
+        EngineHost.Tap(BreadPos);
+        Assert.True(Bread.isRemain);
+    }
+
+    [Fact]
     public void EachGuideCountsItsDotsFromOneAndTheGuidesComeRoundAgain()
     {
         Build();

@@ -92,7 +92,8 @@ public class CameramanTests
     {
         WaitForShooting();
         Assert.Equal(1, Played("hint"));
-        Assert.NotNull(main.failMaterial.mainTexture);
+        var failShot = main.failMaterial.mainTexture;
+        Assert.NotNull(failShot);
         var mob = Mobs.Single();
         Assert.Equal(Slot(0), mob.transform.position);
         Assert.False(mob.isSmile);
@@ -120,6 +121,7 @@ public class CameramanTests
         Assert.Equal(new[] { Slot(0), Slot(1) }, Mobs.Select(m => m.transform.position).OrderBy(p => p.x));
         Assert.Equal(0, shapePoses.curObjIndex);
         WaitForShooting();
+        Assert.False(failShot, "the last round's shot is freed");
     }
 
     [Fact]

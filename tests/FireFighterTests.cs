@@ -163,6 +163,8 @@ public class FireFighterTests
         var at = rescuee.transform.position;
         EngineHost.Drag(at, at + Vector3.down * 2);
         Assert.False(rescuee.isRemain);
+        EngineHost.Step();
+        Assert.True(rescuee.GetComponent<Rigidbody2D>().gravityScale > 5, "let go, the person falls from the base gravity on");
         Assert.Equal(S.PLAY, sm.state);
 
         var before = flames.Select(f => f.Get<float>("baseScale")).ToArray();
@@ -207,6 +209,19 @@ public class FireFighterTests
         EngineHost.ReleasePointer(0);
         EngineHost.Step();
         NoExceptions();
+    }
+
+    [Fact]
+    public void ConfettiFallsAndBurstsOnTheGround()
+    {
+        var go = World.Make("confetti", new Vector3(0, -3, 0), typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(ParticleSystem));
+        go.GetComponent<CircleCollider2D>().isTrigger = true;
+        go.AddComponent<FireCakeConfettiParticle>().baseLifeLength = 1000;
+        EngineHost.Step(10);
+        Assert.True(go.transform.position.y < -3 && go.GetComponent<SpriteRenderer>().enabled, "it falls first");
+        Assert.True(World.StepUntil(() => !go.GetComponent<SpriteRenderer>().enabled, 120), "and lands on the ground");
+        Assert.Equal(Vector2.zero, go.GetComponent<Rigidbody2D>().velocity);
+        Assert.True(go.GetComponent<ParticleSystem>().isPlaying);
     }
 
     [Fact]

@@ -196,13 +196,16 @@ public class JanitorTests
     public void TheGondolaTravelsALoopOfFourWindowsAndClimbsTwoFloorsPerLoop()
     {
         var expected = new[] { new Vector2(MoveUnit.x, 0), MoveUnit, new Vector2(0, MoveUnit.y), new Vector2(0, 2 * MoveUnit.y) };
+        sm.gondola.GetComponent<HingeJoint2D>().enabled = false; // free, so the swing pushes show in its velocity
         EngineHost.Step(2);
         foreach (var tgt in expected)
         {
             Wipe();
             Assert.Equal(JanitorStateManager.SceneState.RESULT, sm.state);
+            var before = sm.gondola.velocity;
             Assert.True(World.StepUntil(() => sm.state == JanitorStateManager.SceneState.PLAY, 300));
             Assert.Equal((Vector3)tgt, world.transform.position);
+            Assert.True((sm.gondola.velocity - before).magnitude < 1, "the pushes follow the world's acceleration, not the distance moved");
         }
         Assert.Same(rooms[0], sm.curRoom);
     }
