@@ -45,17 +45,6 @@ public class FlowerTests
         return go.GetComponent<TSFlowerBand>();
     }
 
-    /// <summary>Pointer 0 takes the member at from, carries it to to, holds while the body follows, lets go.</summary>
-    static void Carry(Vector3 from, Vector3 to)
-    {
-        EngineHost.PressAt(0, from);
-        EngineHost.Step();
-        for (int i = 1; i <= 20; i++) { EngineHost.MoveTo(0, from + (to - from) * (i / 20f)); EngineHost.Step(); }
-        EngineHost.Step(30);
-        EngineHost.ReleasePointer(0);
-        EngineHost.Step();
-    }
-
     AudioSource[] Looping() { return AudioManager.Instance.GetComponents<AudioSource>().Where(s => s.isPlaying && s.loop).ToArray(); }
 
     [Fact]
@@ -65,7 +54,7 @@ public class FlowerTests
         EngineHost.Step();
         Assert.Equal(0f, fsm.bandTime);
 
-        Carry(Home, StagePos);
+        World.Carry(Home, StagePos);
         var stage = Object.FindObjectOfType<FlowerBandStage>();
         Assert.Same(flower.myStage, stage);
         Assert.Same(flower, stage.stageSprite);
@@ -90,7 +79,7 @@ public class FlowerTests
     {
         var flower = Flower(Home);
         EngineHost.Step();
-        Carry(Home, new Vector3(0, 3, 0));
+        World.Carry(Home, new Vector3(0, 3, 0));
         Assert.Null(flower.myStage);
         Assert.False(flower.enabled);
         Assert.False(flower.GetComponent<Collider2D>().enabled, "hidden at once");
@@ -107,9 +96,9 @@ public class FlowerTests
         var first = Flower(Home);
         var second = Flower(new Vector3(-3, -3, 0));
         EngineHost.Step();
-        Carry(Home, StagePos);
+        World.Carry(Home, StagePos);
         EngineHost.StepSeconds(2f);
-        Carry(new Vector3(-3, -3, 0), StagePos);
+        World.Carry(new Vector3(-3, -3, 0), StagePos);
         Assert.Same(second, Object.FindObjectOfType<FlowerBandStage>().stageSprite);
         Assert.Null(first.myStage);
         Assert.False(first.enabled);
@@ -130,7 +119,7 @@ public class FlowerTests
         EngineHost.ReleasePointer(0);
         EngineHost.Step();
 
-        Carry(Home, StagePos);
+        World.Carry(Home, StagePos);
         Assert.Equal("play", soc.seqObjName);
         EngineHost.PressAt(0, go.transform.position);
         EngineHost.Step();
@@ -148,7 +137,7 @@ public class FlowerTests
         cage.SetActive(true);
         Flower(Home);
         EngineHost.Step();
-        Carry(Home, StagePos);
+        World.Carry(Home, StagePos);
         EngineHost.StepSeconds(2f);
         float before = fsm.bandTime;
         body.transform.localPosition = new Vector3(0, 0.4f, 0);

@@ -106,13 +106,7 @@ public class GasTests
     {
         EngineHost.Step(60);
         var n = UnityEngine.Object.FindObjectsOfType<TSGasNozzle>().First(x => (x.gType == sm.curVehicle.gType) == right);
-        var from = n.transform.position;
-        EngineHost.PressAt(0, from);
-        EngineHost.Step();
-        for (int i = 1; i <= 20; i++) { EngineHost.MoveTo(0, from + (CapPos - from) * (i / 20f)); EngineHost.Step(); }
-        EngineHost.Step(30);
-        EngineHost.ReleasePointer(0);
-        EngineHost.Step();
+        World.Carry(n.transform.position, CapPos);
         Assert.Equal(S.REFILL, sm.state);
         return n;
     }

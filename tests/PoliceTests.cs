@@ -16,7 +16,6 @@ public class PoliceTests
     {
         World.Reset();
         Random.InitState(17);
-        PoliceButton.lastTapArea = PoliceButton.LastTapArea.RIGHT; // a static: fresh as on scene load
     }
 
     static AudioClip Clip(string n) { return AudioClip.Create(n, 1, 1, 44100, false); }
