@@ -5,23 +5,23 @@ public static class SpriteActivator {
 	/// <summary>
 	/// Affects every SpriteRenderer and Collider2D below obj, including itself; null is ignored.
 	/// </summary>
-	static public void SetActiveSprite(this GameObject obj, bool b){
+	static public void SetActiveSprite(this GameObject obj, bool active){
 
 		if(obj != null){
 			foreach(SpriteRenderer sr in obj.GetComponentsInChildren<SpriteRenderer>())
 			{
-				sr.enabled = b;
+				sr.enabled = active;
 			}
-			foreach(Collider2D c2 in obj.GetComponentsInChildren<Collider2D>())
+			foreach(Collider2D collider in obj.GetComponentsInChildren<Collider2D>())
 			{
-				c2.enabled = b;
+				collider.enabled = active;
 			}
 		}
 	}
 	
-	static public void SetActiveTS(this GameObject obj, bool b){
+	static public void SetActiveTS(this GameObject obj, bool active){
 		if( obj.GetComponent<TSElement>() != null ){
-			obj.GetComponent<TSElement>().isEnabled = b;
+			obj.GetComponent<TSElement>().isEnabled = active;
 		}
 	}
 }

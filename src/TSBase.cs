@@ -117,11 +117,11 @@ public abstract class TSBase : MonoBehaviour,
 
     bool IsTouchExist(PointerEventData eventData)
     {
-        foreach (var m in Input.touches)
+        foreach (var touch in Input.touches)
         {
-            if (m.fingerId == eventData.pointerId)
+            if (touch.fingerId == eventData.pointerId)
             {
-                if (m.phase != TouchPhase.Began && m.phase != TouchPhase.Ended)
+                if (touch.phase != TouchPhase.Began && touch.phase != TouchPhase.Ended)
                 {
                     return true;
                 }

@@ -77,8 +77,7 @@ public class TSDragableLimited : TSDragable
         }
         isLimitX = limitX;
         isLimitY = limitY;
-        var ret = new Vector2(x, y) + defPos - (Vector2)transform.position;
-        return ret;
+        return new Vector2(x, y) + defPos - (Vector2)transform.position;
     }
 
     protected override void OnTouchEnd(PointerEventData eventData)

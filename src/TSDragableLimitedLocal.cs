@@ -37,47 +37,47 @@ public class TSDragableLimitedLocal : TSDragable
 	{
 		// Pointer world position minus the grab offset, so the object does not jump to put its
 		// pivot under the finger.
-		Vector3 distance = eventData.pressEventCamera.ScreenToWorldPoint( eventData.position ) - (Vector3)diffFromPivot;
-		Vector3 localpos = parent.InverseTransformPoint( distance );
+		Vector3 posFromTouch = eventData.pressEventCamera.ScreenToWorldPoint( eventData.position ) - (Vector3)diffFromPivot;
+		Vector3 localpos = parent.InverseTransformPoint( posFromTouch );
 		// Offset from defPos in parent space; clamped per axis below, and isLimitX/isLimitY report
 		// which axes hit the edge.
 		Vector2 diff = (Vector2)localpos - defPos;
 		float x = diff.x;
 		float y = diff.y;
 
-		bool flagX = false;
-		bool flagY = false;
+		bool limitX = false;
+		bool limitY = false;
 		if( Mathf.Abs( x ) > limitDistance.x )
 		{
 			x = ( x > 0 ) ? limitDistance.x : -limitDistance.x;
-			flagX = true;
+			limitX = true;
 		}
 		if( Mathf.Abs( y ) > limitDistance.y )
 		{
 			y = ( y > 0 ) ? limitDistance.y : -limitDistance.y;
-			flagY = true;
+			limitY = true;
 		}
-		isLimitX = flagX;
-		isLimitY = flagY;
+		isLimitX = limitX;
+		isLimitY = limitY;
 
 		// Clamped goal minus the current local position, turned into a world direction so it can
 		// drive a world-space force.
-		Vector2 tmp = new Vector2( x, y ) + defPos - (Vector2)transform.localPosition;
-		tmp = parent.TransformDirection( tmp );
-		return tmp;
+		Vector2 distance = new Vector2( x, y ) + defPos - (Vector2)transform.localPosition;
+		distance = parent.TransformDirection( distance );
+		return distance;
 	}
 
 	protected override void ReleaseUpdate()
 	{
-		Vector2 tmp = transform.localPosition;
+		Vector2 offset = transform.localPosition;
 		// Offset from defPos, clamped and added back below.
-		tmp -= defPos;
-		if( tmp.x > limitDistance.x )	tmp.x = limitDistance.x;
-		if( tmp.x < -limitDistance.x )	tmp.x = -limitDistance.x;
-		if( tmp.y > limitDistance.y )	tmp.y = limitDistance.y;
-		if( tmp.y < -limitDistance.y )	tmp.y = -limitDistance.y;
+		offset -= defPos;
+		if( offset.x > limitDistance.x )	offset.x = limitDistance.x;
+		if( offset.x < -limitDistance.x )	offset.x = -limitDistance.x;
+		if( offset.y > limitDistance.y )	offset.y = limitDistance.y;
+		if( offset.y < -limitDistance.y )	offset.y = -limitDistance.y;
 
-		transform.localPosition = tmp + defPos;
+		transform.localPosition = offset + defPos;
 	}
 
 	protected override void OnTouchEnd( PointerEventData eventData )

@@ -51,8 +51,8 @@ public class TSDragableOther : TSDragable
 	protected override Vector2 CalcDistance()
 	{
 		Vector3 pos  = eventData.pressEventCamera.ScreenToWorldPoint( eventData.position );
-		Vector3 tPos = target.transform.position;
-		Vector3 diff = pos - tPos;
+		Vector3 targetPos = target.transform.position;
+		Vector3 diff = pos - targetPos;
 
 		// Subtracting the offset stored at touch start keeps the grab point fixed relative to the
 		// target.

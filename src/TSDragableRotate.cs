@@ -96,25 +96,24 @@ public class TSDragableRotate : TSCommon
 		if( eventData == null || eventData.pressEventCamera == null ) return 0;
 		
 		var pos = eventData.position;
-		var dpos = pos - eventData.delta;
+		var prevPos = pos - eventData.delta;
 		
-		var w_pos = eventData.pressEventCamera.ScreenToWorldPoint( pos );
-		var w_dpos = eventData.pressEventCamera.ScreenToWorldPoint( dpos );
+		var worldPos = eventData.pressEventCamera.ScreenToWorldPoint( pos );
+		var prevWorldPos = eventData.pressEventCamera.ScreenToWorldPoint( prevPos );
 		
-		var fbnorm = ( (Vector2)w_pos - targetAnchor ).normalized - ( (Vector2)w_dpos - targetAnchor ).normalized;
+		var dirChange = ( (Vector2)worldPos - targetAnchor ).normalized - ( (Vector2)prevWorldPos - targetAnchor ).normalized;
 		
-		var ddeg = -Mathf.Atan2( fbnorm.y, fbnorm.x );
-		return ddeg;
+		return -Mathf.Atan2( dirChange.y, dirChange.x );
 	}
 
 	public void SetAnchor()
 	{
-		HingeJoint2D hj = GetComponent<HingeJoint2D>();
+		HingeJoint2D hinge = GetComponent<HingeJoint2D>();
 
 		// A hinge's connectedAnchor is used as the pivot when present, otherwise the object's own
 		// position at call time.
-		if( hj != null )	// if the object has Hinge2D's component
-			targetAnchor = hj.connectedAnchor;
+		if( hinge != null )	// if the object has Hinge2D's component
+			targetAnchor = hinge.connectedAnchor;
 		else
 			targetAnchor = transform.position;
 	}

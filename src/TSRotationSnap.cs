@@ -24,8 +24,8 @@ public class TSRotationSnap : TSCommon
 		GetComponent<Rigidbody2D>().AddTorque( diff * rate );
 	}
 	
-	public void SetTgtRotation( float f )
+	public void SetTgtRotation( float rotation )
 	{
-		tgtRotation = f;
+		tgtRotation = rotation;
 	}
 }

@@ -16,13 +16,13 @@ public class TSSpriteSequence : TSCommon
 	{
 		if( showRandom )
 		{
-			Sprite tmpSpr = spriteList[ Random.Range( 0, spriteList.Length ) ];
+			Sprite nextSprite = spriteList[ Random.Range( 0, spriteList.Length ) ];
 			// Rerolls until it differs; with one sprite the loop is skipped.
-			while( spriteList.Length > 1 && this.sprite == tmpSpr )
+			while( spriteList.Length > 1 && this.sprite == nextSprite )
 			{
-				tmpSpr = spriteList[ Random.Range( 0, spriteList.Length ) ];
+				nextSprite = spriteList[ Random.Range( 0, spriteList.Length ) ];
 			}
-			this.sprite = tmpSpr;
+			this.sprite = nextSprite;
 		}
 		else
 		{
