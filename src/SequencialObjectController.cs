@@ -119,7 +119,7 @@ public class SequencialObjectController : MonoBehaviour
 			}
 		}
 		
-		float fps = (float)curSeqObj.fps;
+		float fps = curSeqObj.fps;
 		// A non-positive fps falls back to 60 to avoid dividing by zero.
 		if( fps <= 0){
 			fps = 60f;
@@ -181,7 +181,7 @@ public class SequencialObjectController : MonoBehaviour
 			ChangeVisible (defaultObj, false);
 		}
 		
-		bool isfound = false;
+		bool isFound = false;
 		foreach(var soj in seqObjList)
 		{
 			if(soj.name == seqName)
@@ -203,10 +203,10 @@ public class SequencialObjectController : MonoBehaviour
 				isPause = false;
 				curObj = curSeqObj.objList[curObjectIndex];
 				ChangeVisible(curSeqObj.objList[curObjectIndex], true);
-				isfound = true;
+				isFound = true;
 			}
 		}
-		if(isfound == false){
+		if(isFound == false){
 			Debug.Log("Sequence Not Found! : " + seqName);
 		}
 	}
@@ -250,25 +250,25 @@ public class SequencialObjectController : MonoBehaviour
 		curObj = null;
 		ChangeVisible( curSeqObj.objList[curObjectIndex], false);
 	}
-	public void PauseSequence(bool b,int i)
+	public void PauseSequence(bool pause,int index)
 	{
-		SelectIndex(i);
-		PauseSequence(b);
+		SelectIndex(index);
+		PauseSequence(pause);
 	}
 
-	public void PauseSequence(bool b)
+	public void PauseSequence(bool pause)
 	{
-		isPause = b;
+		isPause = pause;
 	}
 	
-	public void SelectIndex(int i)
+	public void SelectIndex(int index)
 	{	
 		if(curObj != null ){
 			ChangeVisible(curObj,false);
 		}
-		curObj = curSeqObj.objList[i];
-		curObjectIndex = i;
-		ChangeVisible(curSeqObj.objList[i],true);
+		curObj = curSeqObj.objList[index];
+		curObjectIndex = index;
+		ChangeVisible(curSeqObj.objList[index],true);
 	}
 
 	public void ChangeSortingOrder(string layerName, int order){
@@ -293,23 +293,23 @@ public class SequencialObjectController : MonoBehaviour
 	/// <summary>
 	/// Toggles either the whole GameObject or only its Renderer, which the object must then have.
 	/// </summary>
-	private void ChangeVisible(GameObject tgt, bool b){
+	private void ChangeVisible(GameObject tgt, bool visible){
 		if(controllBySetActive){
-			tgt.SetActive(b);
+			tgt.SetActive(visible);
 			return ;
 		}
 		
 		
-		tgt.GetComponent<Renderer>().enabled = b;
+		tgt.GetComponent<Renderer>().enabled = visible;
 	}
 	
 	private bool CheckVisible(GameObject tgt){
-		bool b=false;
+		bool visible=false;
 		if(controllBySetActive){
-			b = tgt.activeSelf;
+			visible = tgt.activeSelf;
 		} else {
-			b = tgt.GetComponent<Renderer>().enabled;
+			visible = tgt.GetComponent<Renderer>().enabled;
 		}
-		return b;
+		return visible;
 	}
 }

@@ -36,17 +36,17 @@ public class TwinkleEmitter : MonoBehaviour {
 			
 			emitInterval_t = 0;
 
-			var	tmpPos = new Vector2(
+			var	emitPos = new Vector2(
 				this.transform.position.x + Random.Range(-emitRect.x, emitRect.x),
 				this.transform.position.y + Random.Range(-emitRect.y, emitRect.y)
 				);
 
-			GameObject tmp = Instantiate(twinklePrefab, tmpPos, this.transform.rotation) as GameObject;
-			SequencialObject cs = tmp.GetComponent<SequencialObjectController>().seqObjList[0];
-			cs.fps = oneFps;
-			cs.duration = oneDuration;
+			GameObject twinkle = Instantiate(twinklePrefab, emitPos, this.transform.rotation) as GameObject;
+			SequencialObject soj = twinkle.GetComponent<SequencialObjectController>().seqObjList[0];
+			soj.fps = oneFps;
+			soj.duration = oneDuration;
 			// Each sparkle lives exactly one pass of its sequence.
-			Destroy(tmp,oneDuration);
+			Destroy(twinkle,oneDuration);
 		}
 
 		if(emitDuration_t > emitDuration){

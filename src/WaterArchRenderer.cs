@@ -62,10 +62,10 @@ public class WaterArchRenderer : MonoBehaviour {
 
 		// Step length is a fixed fraction of the distance, so a farther target gives bigger steps;
 		// e.g. 40 units at 0.05 gives 2 units per step.
-		float llength = Vector3.Distance(sPos,ePos) * speedFactor;
+		float stepLength = Vector3.Distance(sPos,ePos) * speedFactor;
 
 		// velocity
-		Vector3 shotVector = (Vector3.Normalize(ePos - sPos) * llength);
+		Vector3 shotVector = (Vector3.Normalize(ePos - sPos) * stepLength);
 		List<Vector3> vert = new List<Vector3>();
 		vert.Add(sPos);
 		Vector3 nowPos = sPos;
@@ -73,28 +73,28 @@ public class WaterArchRenderer : MonoBehaviour {
 		ePosObj.position = new Vector2(-2000,-2000);
 		// Pre-tilts the shot upward against gravity, scaled by roughly the number of steps to the
 		// target, so the arc bends down onto it instead of sagging short.
-		shotVector -= gravity * Vector3.Magnitude(ePos-sPos) / (llength * 2.0f);
+		shotVector -= gravity * Vector3.Magnitude(ePos-sPos) / (stepLength * 2.0f);
 		for(int i = 1; i < MaxVertNum; i++) {
 			nowPos += shotVector;
 			shotVector += gravity;
 			shotVector *= dragFactor;
 			// check collision
 			bool colBreak = false;
-			RaycastHit2D[] result;
-			result = Physics2D.RaycastAll(nowPos, Vector2.zero);
-			foreach(RaycastHit2D target in result)
+			RaycastHit2D[] hits;
+			hits = Physics2D.RaycastAll(nowPos, Vector2.zero);
+			foreach(RaycastHit2D hit in hits)
 			{	
-				GameObject hitObj = target.collider.gameObject;
+				GameObject hitObj = hit.collider.gameObject;
 				if(hitObj.tag == "Fire_WaterCollision")
 				{
 					colBreak = true;
 					// Ground hits are snapped to y = -5.6 so the splash sits on the floor line.
-					if(target.collider.name.IndexOf("ground")!=-1) {
+					if(hit.collider.name.IndexOf("ground")!=-1) {
 						nowPos = new Vector3(nowPos.x,-5.6f,nowPos.z);
 					}
 					// Any hit other than the object named exactly "ground" cancels the rainbow, so
 					// it only builds up while water lands on the ground.
-					if(target.collider.gameObject.name != "ground") {
+					if(hit.collider.gameObject.name != "ground") {
 						ResetRainbow();
 					}
 				}
@@ -140,9 +140,9 @@ public class WaterArchRenderer : MonoBehaviour {
 		pos0obj.position = beforeSplash;
 		pos1obj.position = beforeNezz;
 
-			Vector3 tmp = beforeNezz - beforeSplash;
-			float dif0 = Mathf.Atan2(tmp.y, tmp.x);
-			startAngle = (Mathf.Rad2Deg) * dif0;
+			Vector3 nozzleDir = beforeNezz - beforeSplash;
+			float angle = Mathf.Atan2(nozzleDir.y, nozzleDir.x);
+			startAngle = (Mathf.Rad2Deg) * angle;
 		// Fixed resting angle used while the water is off.
 		if(isActive == false) {
 			startAngle = -10f;
@@ -195,9 +195,9 @@ public class WaterArchRenderer : MonoBehaviour {
 	
 	[SerializeField] AudioClip waterSound;
 	AudioHandle handle;
-	public void SetActiveWater(bool b) {
-		isActive = b;
-		if(b) {
+	public void SetActiveWater(bool active) {
+		isActive = active;
+		if(active) {
 			// Passing the old handle back lets the audio manager reuse it instead of stacking
 			// loops.
 			handle = AudioManager.Instance.PlayManageSE(waterSound, handle, AudioPlayOption.Loop);
