@@ -54,8 +54,8 @@ public class AutoSpriteSwap : MonoBehaviour {
 		sr.sprite = sprites [spriteIndex];
 		intervalRemainCount = intervalCount;
 	}
-	public void Activate(int d){
-		remainCount = d;
+	public void Activate(int count){
+		remainCount = count;
 		SwapSprite ();
 	}
 	public void Activate(){

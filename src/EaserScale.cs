@@ -24,10 +24,10 @@ public class EaserScale : MonoBehaviour {
 		EaseScale ();
 	}
 	/// <summary>
-	/// Eases to a uniform scale f.
+	/// Eases to a uniform scale.
 	/// </summary>
-	public void EaseScaleWithTgt(float f){
-		EaseScale (Vector3.one * f);
+	public void EaseScaleWithTgt(float scale){
+		EaseScale (Vector3.one * scale);
 	}
 	protected IEnumerator ease_cr(){
 		prevScale = this.transform.localScale;

@@ -18,7 +18,7 @@ public class Eyemover : MonoBehaviour {
 	EyeTouchState state;
 	// Use this for initialization
 	void Start () {
-		defPos = (Vector2)this.transform.localPosition;
+		defPos = this.transform.localPosition;
 		em = this.GetComponent<EaserMove> ();
 		state = EyeTouchState.Nothing;
 	}
@@ -64,19 +64,17 @@ public class Eyemover : MonoBehaviour {
 		}
 	}
 	Vector2 EyePos(){
-		Vector2 p;
-		Vector2 tp = Camera.main.ScreenToWorldPoint (TouchPosition ());
-		Vector2 dv = tp - (Vector2)(this.transform.parent ? this.transform.parent.TransformPoint (defPos) : (Vector3)defPos);
-		float th = Mathf.Atan2 (dv.y, dv.x);
+		Vector2 touchPos = Camera.main.ScreenToWorldPoint (TouchPosition ());
+		Vector2 toTouch = touchPos - (Vector2)(this.transform.parent ? this.transform.parent.TransformPoint (defPos) : (Vector3)defPos);
+		float angle = Mathf.Atan2 (toTouch.y, toTouch.x);
 		// Only the direction of the touch matters; the eye always sits on the ellipse edge, never
 		// inside it.
-		p = defPos + new Vector2(Mathf.Cos(th) * eyeRadius.x, Mathf.Sin(th) * eyeRadius.y);
-		return p;
+		return defPos + new Vector2(Mathf.Cos(angle) * eyeRadius.x, Mathf.Sin(angle) * eyeRadius.y);
 	}
 	bool IsTouchExist(){
 		return Input.touchCount > 0;
 	}
 	Vector3 TouchPosition(){
-		return (Vector3)Input.touches [0].position;
+		return Input.touches [0].position;
 	}
 }

@@ -44,8 +44,8 @@ public class ParallaxAndRepeatScroll : MonoBehaviour {
 		// limit is 4 - 2 = 2.
 		widthLimit = hoseiX - myWidth * 0.5f;
 		float allHeight = myHeight * tileNumV;
-		float screenWeight = screenTop - screenBottom;
-		float hoseiY = allHeight - screenWeight;
+		float screenHeight = screenTop - screenBottom;
+		float hoseiY = allHeight - screenHeight;
 		hoseiY = Mathf.Max (myHeight, hoseiY);
 		heightLimit = hoseiY - myHeight * 0.5f;
 	}
@@ -54,30 +54,30 @@ public class ParallaxAndRepeatScroll : MonoBehaviour {
 	void Update () {
 		// Rate 1 moves with the target; smaller values lag behind for depth.
 		var nPos = transform.position + (moveTgt.position - prevTgtPos) * moveRate;
-		bool need = false;
+		bool repeated = false;
 		// Only one axis wraps per frame, and horizontal wraps take priority.
 		if (nPos.x < screenLeft - widthLimit) {
 			transform.position = nPos + new Vector3 (myWidth * tileNumH, 0, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.x > screenRight + widthLimit) {
 			transform.position = nPos - new Vector3 (myWidth * tileNumH, 0, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.y > screenTop + heightLimit) {
 			transform.position = nPos - new Vector3 (0, myHeight * tileNumV, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.y < screenBottom - heightLimit) {
 			transform.position = nPos + new Vector3 (0, myHeight * tileNumV, 0);
-			need = true;
+			repeated = true;
 		}
 		else {
 			transform.position = nPos;
 		}
 		// Sampled after the move so the next frame uses only the new delta.
 		prevTgtPos = moveTgt.position;
-		if (need && RepeatedToMessage) {
+		if (repeated && RepeatedToMessage) {
 			// SendMessage raises an error if no component on this object handles Repeated.
 			this.gameObject.SendMessage("Repeated");
 		}

@@ -52,12 +52,12 @@ public class ParallaxAndRepeatScrollLocal : MonoBehaviour {
 		// The margin is the off-screen part of the strip, but never less than one tile.
 		float hoseiX = allWidth - screenWidth;
 		hoseiX = Mathf.Max (myWidth, hoseiX);
-		// E.g. a tile height of 2 with 5 tiles on a screen of 6 gives 10 - 6 = 4, so the limit is
+		// E.g. a tile width of 2 with 5 tiles on a screen of 6 gives 10 - 6 = 4, so the limit is
 		// 4 - 1 = 3.
 		widthLimit = hoseiX - myWidth * 0.5f;
 		float allHeight = myHeight * tileNumV;
-		float screenWeight = screenTop - screenBottom;
-		float hoseiY = allHeight - screenWeight;
+		float screenHeight = screenTop - screenBottom;
+		float hoseiY = allHeight - screenHeight;
 		hoseiY = Mathf.Max (myHeight, hoseiY);
 		heightLimit = hoseiY - myHeight * 0.5f;
 	}
@@ -65,23 +65,23 @@ public class ParallaxAndRepeatScrollLocal : MonoBehaviour {
 	void FixedUpdate () {
 		// With no target the object stays still, and only the wrap checks apply.
 		var nPos =(moveTgt != null)? transform.localPosition + (moveTgt.position - prevTgtPos) * moveRate : transform.localPosition;
-		bool need = false;
+		bool repeated = false;
 		// Only one wrap per step; horizontal overrun is checked before vertical.
 		if (nPos.x < screenLeft - widthLimit) {
 			transform.localPosition = nPos + new Vector3 (myWidth * tileNumH, 0, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.x > screenRight + widthLimit) {
 			transform.localPosition = nPos - new Vector3 (myWidth * tileNumH, 0, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.y > screenTop + heightLimit) {
 			transform.localPosition = nPos - new Vector3 (0, myHeight * tileNumV, 0);
-			need = true;
+			repeated = true;
 		}
 		else if (nPos.y < screenBottom - heightLimit) {
 			transform.localPosition = nPos + new Vector3 (0, myHeight * tileNumV, 0);
-			need = true;
+			repeated = true;
 		}
 		else {
 			transform.localPosition = nPos;
@@ -90,7 +90,7 @@ public class ParallaxAndRepeatScrollLocal : MonoBehaviour {
 			prevTgtPos = moveTgt.position;
 		}
 
-		if (need && RepeatedToMessage) {
+		if (repeated && RepeatedToMessage) {
 			// SendMessage raises an error if nothing on this object handles Repeated.
 			this.gameObject.SendMessage("Repeated");
 		}

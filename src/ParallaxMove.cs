@@ -21,12 +21,12 @@ public class ParallaxMove : MonoBehaviour {
 			prevTgtPos = moveTgt.position;
 		}
 	}
-	public void Activate(bool b){
-		if (b && !isActive) {
+	public void Activate(bool active){
+		if (active && !isActive) {
 			// Resampling on reactivation stops the movement made while paused from being applied
 			// in one jump.
 			prevTgtPos = moveTgt.position;
 		}
-		isActive = b;
+		isActive = active;
 	}
 }

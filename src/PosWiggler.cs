@@ -30,7 +30,7 @@ public class PosWiggler : MonoBehaviour {
 	}
 	public void StopWiggle(){
         base.StopCoroutine("wiggle");
-		transform.position = (Vector3)defPos;
+		transform.position = defPos;
 	}
 	IEnumerator wiggle(){
 		while(true){
@@ -41,7 +41,7 @@ public class PosWiggler : MonoBehaviour {
 			while (_t < def_t + Mathf.PI) {
 				_t += Time.deltaTime * Mathf.PI * freq;
 				Vector2 realAmp = amp * Mathf.Sin (_t);
-				transform.position = (Vector3) defPos + new Vector3 (realAmp.x * Mathf.Sin (_t / graphNumber), realAmp.y * Mathf.Cos(_t/graphNumber),0);
+				transform.position = defPos + new Vector3 (realAmp.x * Mathf.Sin (_t / graphNumber), realAmp.y * Mathf.Cos(_t/graphNumber),0);
 				yield return new WaitForEndOfFrame ();
 			}
 		}

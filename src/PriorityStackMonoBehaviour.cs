@@ -18,8 +18,7 @@ public class PriorityStackMonoBehaviour<T> : MonoBehaviour
 		get
 		{
 			var instances = FindObjectsOfType<T>();
-			var instance = instances.OrderByDescending( x => x.priorityNumber ).FirstOrDefault();
-			return instance;
+			return instances.OrderByDescending( x => x.priorityNumber ).FirstOrDefault();
 		}
 	}
 

@@ -32,13 +32,13 @@ public class RepeatScroll2DLocal : MonoBehaviour {
 			screenBottom = max.y;
 		}
 
-		SpriteRenderer	tmpSR = GetComponent<SpriteRenderer>();
-		if (tmpSR != null) {
+		SpriteRenderer	sr = GetComponent<SpriteRenderer>();
+		if (sr != null) {
 			if (myWidth == 0f) {
-				myWidth = tmpSR.bounds.size.x;
+				myWidth = sr.bounds.size.x;
 			}
 			if (myHeight == 0f) {
-				myHeight = tmpSR.bounds.size.y;
+				myHeight = sr.bounds.size.y;
 			}
 		}
 	}
