@@ -69,10 +69,10 @@ public class LocalizeSystem : MonoBehaviour
 	{
 		// FindObjectsOfType does not return inactive objects, so those keep their old text through
 		// this broadcast.
-		LocalizableBase[] localizeObject = FindObjectsOfType<LocalizableBase>();
-		foreach(var var in localizeObject)
+		LocalizableBase[] localizables = FindObjectsOfType<LocalizableBase>();
+		foreach(var localizable in localizables)
 		{
-			var.OnLanguageChanged(CurrentLanguage);
+			localizable.OnLanguageChanged(CurrentLanguage);
 		}
 	}
 
