@@ -24,8 +24,8 @@ public class SceneSelectPack : MonoBehaviour
         foreach (var item in items)
         {
             // A locked pack still opens its daily item.
-            bool actptableItem = packAvailable || IsDailyItem(item, dailySceneInfo);
-            item.Initialize(actptableItem);
+            bool itemAvailable = packAvailable || IsDailyItem(item, dailySceneInfo);
+            item.Initialize(itemAvailable);
 
             if(IsDailyItem(item, dailySceneInfo))
             {
@@ -41,12 +41,12 @@ public class SceneSelectPack : MonoBehaviour
         }
     }
 
-    private bool IsDailyItem(SceneSelectPackItem item, SceneInfo dailySceneInto)
+    private bool IsDailyItem(SceneSelectPackItem item, SceneInfo dailySceneInfo)
     {
-        if (dailySceneInto == null)
+        if (dailySceneInfo == null)
             return false;
 
         // 一致していたらそれはデイリーコンテンツ
-        return item.levelName == dailySceneInto.levelName;
+        return item.levelName == dailySceneInfo.levelName;
     }
 }
