@@ -50,8 +50,7 @@ public class AssetBundleSceneLoader : SingletonMonoBehaviour<AssetBundleSceneLoa
 	{
 		get
 		{
-			var escapedPersistentDataPath = Application.persistentDataPath;
-			return escapedPersistentDataPath + "/AssetBundles";
+			return Application.persistentDataPath + "/AssetBundles";
 		}
 	}
 

@@ -75,7 +75,7 @@ public class CustomSceneLoader : SingletonMonoBehaviour<CustomSceneLoader>
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("_Common/jingleA");
 		// jingleA always plays, but the overlay is created only when asked for.
 		if (useJingle)
-			jingle = Instantiate(jinglePrefab) as GameObject;
+			jingle = Instantiate(jinglePrefab);
 	}
 
 	void OnLoadComplete(SceneLoader.Level level)
