@@ -45,7 +45,7 @@ public class AnalyticsManager : MonoBehaviour {
     void Initialize () {
         // The prefab must carry a GoogleAnalyticsV4 component; otherwise the field stays null and
         // every logging call fails.
-        GameObject setting = (GameObject)Instantiate(analyticsSettingPrefab);
+        GameObject setting = Instantiate(analyticsSettingPrefab);
         this.googleAnalytics = setting.GetComponent<GoogleAnalyticsV4>();
         // Parenting the settings object makes DontDestroyOnLoad on this object carry it across
         // scene loads too.
