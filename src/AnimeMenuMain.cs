@@ -32,8 +32,7 @@ public class AnimeMenuMain : MonoBehaviour
 			return;
 		}
 		
-		string ending = string.Empty;
-		ending = ".mp4";
+		string ending = ".mp4";
 		// For example, a baseURL of "a/" and a tgtFile of "b" give "a/b.mp4".
 		string loadFilePathName = baseURL + tgtFile[index] + ending;
 		Debug.Log("movie open : " + loadFilePathName);
