@@ -90,8 +90,7 @@ namespace AWSHelper {
         /// Cognitoの識別情報の作成
         /// </summary>
         Cognito createCognito (int timeOut = 180) {
-            Cognito cognito = new Cognito(CognitoRegion, IdentityPoolId, timeOut);
-            return cognito;
+            return new Cognito(CognitoRegion, IdentityPoolId, timeOut);
         }
 
         /// <summary>
@@ -103,8 +102,7 @@ namespace AWSHelper {
             // Each call creates a fresh Cognito, so every S3 helper fetches and caches its own
             // credentials.
             Cognito cognito = createCognito(timeOut);
-            S3 s3 = new S3(cognito, S3Region, bucketName, timeOut);
-            return s3;
+            return new S3(cognito, S3Region, bucketName, timeOut);
         }
     }
 }

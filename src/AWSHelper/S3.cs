@@ -110,12 +110,12 @@ namespace AWSHelper {
                 // first download starts.
                 if (this._s3Client == null) {
                     var region = EndPoint.GetRegionEndpoint(this.endpoint);
-                    var identify = this.cognito.Credentials;
+                    var credentials = this.cognito.Credentials;
                     var s3config = new AmazonS3Config();
                     s3config.RegionEndpoint = region;
                     s3config.Timeout = new System.TimeSpan(0, 0, timeOut);
                     s3config.ReadWriteTimeout = new System.TimeSpan(0, 0, timeOut);
-                    this._s3Client = new AmazonS3Client(identify, s3config);
+                    this._s3Client = new AmazonS3Client(credentials, s3config);
 
                 }
                 return this._s3Client;
@@ -205,7 +205,7 @@ namespace AWSHelper {
             }
             // 102400 bytes is 100 KiB read per call.
             var readData = new byte[102400];
-            float stump = Time.time;
+            float sliceStart = Time.time;
             bool failed = false;
             while (!cancelled)
             {
@@ -226,8 +226,8 @@ namespace AWSHelper {
                 }
 
                 // 読み込みが速すぎると処理が落ちるので１フレーム当たりの時間で処理を区切る
-                if (Time.time - stump > 0.016f) {
-                    stump = Time.time;
+                if (Time.time - sliceStart > 0.016f) {
+                    sliceStart = Time.time;
                     yield return null;
                 }
             }
