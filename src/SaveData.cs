@@ -38,7 +38,7 @@ public class SaveData
     public static void Save(string filePath, SaveData savedata, string key, string iv)
     {
         string serialized = Serialize(savedata);
-        UnityEngine.Debug.Log("Save : " + filePath + ", " + (serialized));
+        UnityEngine.Debug.Log("Save : " + filePath + ", " + serialized);
 
         try
         {
@@ -62,7 +62,7 @@ public class SaveData
         try
         {
             string decrypted = Decrypt(encrypted, key, iv);
-            UnityEngine.Debug.Log("Load : " + filePath + ", " + (decrypted));
+            UnityEngine.Debug.Log("Load : " + filePath + ", " + decrypted);
             return Deserialize(decrypted);
         }
         catch (CryptographicException ex)
@@ -98,7 +98,7 @@ public class SaveData
         using (ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV))
         {
             byte[] rawText = decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length);
-            return System.Text.Encoding.UTF8.GetString(rawText);
+            return Encoding.UTF8.GetString(rawText);
         }
     }
 
@@ -109,8 +109,8 @@ public class SaveData
         aes.Padding = PaddingMode.PKCS7;
         aes.BlockSize = 256;
         aes.KeySize = 256;
-        aes.Key = Encoding.UTF8.GetBytes((key));
-        aes.IV = Encoding.UTF8.GetBytes((iv));
+        aes.Key = Encoding.UTF8.GetBytes(key);
+        aes.IV = Encoding.UTF8.GetBytes(iv);
 
         return aes;
     }

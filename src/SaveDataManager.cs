@@ -39,9 +39,7 @@ public class SaveDataManager
     {
         get
         {
-            string root = Application.persistentDataPath;
-            string filePath = Path.Combine(root, "config");
-            return filePath;
+            return Path.Combine(Application.persistentDataPath, "config");
         }
     }
 
@@ -61,9 +59,7 @@ public class SaveDataManager
     /// </summary>
     public void Save()
     {
-        string filePath = SaveDataPath;
-
-        SaveData.Save(filePath, savedata, EncryptKey, EncryptIV);
+        SaveData.Save(SaveDataPath, savedata, EncryptKey, EncryptIV);
     }
 
     /// <summary>
@@ -71,9 +67,7 @@ public class SaveDataManager
     /// </summary>
     public void Load()
     {
-        string filePath = SaveDataPath;
-
-        this.savedata = SaveData.Load(filePath, EncryptKey, EncryptIV);
+        this.savedata = SaveData.Load(SaveDataPath, EncryptKey, EncryptIV);
     }
 
     public LocalizeSystem.Language LanguageSetting
