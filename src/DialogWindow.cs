@@ -153,8 +153,8 @@ public class DialogWindow : SingletonMonoBehaviour<DialogWindow>
         {
             // The prefab must exist at Resources/Menu/DialogWindow.
             var prefab = Resources.Load("Menu/DialogWindow");
-            GameObject game = (GameObject)Instantiate(prefab);
-            instance = game.GetComponent<DialogWindow>();
+            GameObject dialogObject = (GameObject)Instantiate(prefab);
+            instance = dialogObject.GetComponent<DialogWindow>();
             prefab = null;
             Resources.UnloadUnusedAssets();
         }

@@ -25,8 +25,8 @@ public class DialogWindowHavingQueue : SingletonMonoBehaviour<DialogWindowHaving
         if (instance == null)
         {
             var prefab = Resources.Load("Menu/DialogWindowHavingQueue");
-            GameObject game = (GameObject)Instantiate(prefab);
-            instance = game.GetComponent<DialogWindowHavingQueue>();
+            GameObject dialogObject = (GameObject)Instantiate(prefab);
+            instance = dialogObject.GetComponent<DialogWindowHavingQueue>();
             prefab = null;
             Resources.UnloadUnusedAssets();
         }
