@@ -178,9 +178,9 @@ public class ScrollRectCustom : ScrollRect
 		}
 
 		var distanceValue = content.anchoredPosition[ axis ] - targetPosition[ axis ];
-		var pSpeed = snapSpeed[ axis ];
+		var prevSpeed = snapSpeed[ axis ];
 		// Damped spring: pulled by distance, slowed by previous speed, then clamped to maxSpeed.
-		snapSpeed[axis] += ( -distanceFactor * distanceValue) - ( verocityFactor * pSpeed );
+		snapSpeed[axis] += ( -distanceFactor * distanceValue) - ( verocityFactor * prevSpeed );
 		snapSpeed[axis] = Mathf.Clamp( snapSpeed[axis], -maxSpeed, maxSpeed );
 		// Speed is in units per 60 Hz frame, scaled by deltaTime so motion is frame-rate
 		// independent.
