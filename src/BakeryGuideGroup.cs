@@ -23,12 +23,12 @@ public class BakeryGuideGroup : MonoBehaviour {
     void Update() {
 
         // ドットが何個光ってないかカウント
-        int unremainCount = 0;
+        int remainCount = 0;
         foreach (BakeryGuideDot dot in dots) {
             if (dot.isActive) {
-                unremainCount++;
+                remainCount++;
             }
         }
-        remainDotsNum = unremainCount;
+        remainDotsNum = remainCount;
     }
 }

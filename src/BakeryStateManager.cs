@@ -118,8 +118,8 @@ public class BakeryStateManager : MonoBehaviour {
 	}
 
 	void MakeGuide() {
-		GameObject tmpGuide = Instantiate<GameObject>(guideArray[curGuideIndex]);
-		curGuide = tmpGuide.GetComponent<BakeryGuideGroup>();
+		GameObject guide = Instantiate<GameObject>(guideArray[curGuideIndex]);
+		curGuide = guide.GetComponent<BakeryGuideGroup>();
 		ChangeState(SceneState.SETTING);
 	}
 
@@ -146,10 +146,10 @@ public class BakeryStateManager : MonoBehaviour {
 		}
 
 		if (curBreadPrefab != null) {
-			GameObject tmpBread = (GameObject)Instantiate(curBreadPrefab, breadTgtPos.position, Quaternion.identity);
+			GameObject bread = Instantiate(curBreadPrefab, breadTgtPos.position, Quaternion.identity);
 			// The bread is spawned hidden and only shown once the guide is fully traced.
-			SpriteActivator.SetActiveSprite(tmpBread, false);
-			curBread = tmpBread.GetComponent<TSBakeryItem>();
+			SpriteActivator.SetActiveSprite(bread, false);
+			curBread = bread.GetComponent<TSBakeryItem>();
 		}
 	}
 
@@ -165,8 +165,8 @@ public class BakeryStateManager : MonoBehaviour {
 		AudioManager.Instance.PlaySE(clip);
 
 		// Marks the round as a surprise when the chosen prefab is in the surprise list.
-		foreach (GameObject supri in suprisePrefab) {
-			if (supri == curBreadPrefab) {
+		foreach (GameObject surprise in suprisePrefab) {
+			if (surprise == curBreadPrefab) {
 				isSuprise = true;
 			}
 		}

@@ -26,12 +26,9 @@ public class TSBakeryBreadMaker : TSBehaviour {
 	}
 
 	protected override void OnTouchEnd (PointerEventData eventData) {
-		Transform tgtTrans = startObject;
-		Vector3 tgtPos = outPos;
-
 		// Parks both markers off to the side, 50 units right, so they stop touching guide dots.
-		endObject.position = tgtPos;
-		tgtTrans.position = tgtPos;
+		endObject.position = outPos;
+		startObject.position = outPos;
 
 		sm.CheckGuideRemain();
 	}

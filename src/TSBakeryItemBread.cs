@@ -23,15 +23,15 @@ public class TSBakeryItemBread : TSBakeryItem {
 
 			// The new parent carries a texture mask of the canvas, so erased canvas pixels hide
 			// the bread.
-			GameObject GG = new GameObject();
-			GG.transform.position = transform.position;
-			transform.parent = GG.transform;
+			GameObject maskParent = new GameObject();
+			maskParent.transform.position = transform.position;
+			transform.parent = maskParent.transform;
 
-			GG.transform.localScale = Vector3.one;
-			SpriteMask SM = GG.AddComponent<SpriteMask>();
-			SM.type = SpriteMask.Type.Texture;
-			SM.texture = _canvas.tex;
-			SM.size = new Vector2(13, 8);
+			maskParent.transform.localScale = Vector3.one;
+			SpriteMask mask = maskParent.AddComponent<SpriteMask>();
+			mask.type = SpriteMask.Type.Texture;
+			mask.texture = _canvas.tex;
+			mask.size = new Vector2(13, 8);
 			spriteRenderer.sortingOrder = 100;
 
 			Debug.Log("_canvas:" + _canvas.blankRate);
@@ -61,11 +61,11 @@ public class TSBakeryItemBread : TSBakeryItem {
 	}
 
 	void BiteMaskDraw(Vector3 touchPos) {
-		RaycastHit _hit = new RaycastHit();
-		if (Physics.Raycast(touchPos, Vector3.forward, out _hit, 1000f)) {
+		RaycastHit hit = new RaycastHit();
+		if (Physics.Raycast(touchPos, Vector3.forward, out hit, 1000f)) {
 			Vector2 pos = new Vector2();
-			pos.x = _hit.textureCoord.x * _canvas.baseTexture.width;
-			pos.y = _hit.textureCoord.y * _canvas.baseTexture.height;
+			pos.x = hit.textureCoord.x * _canvas.baseTexture.width;
+			pos.y = hit.textureCoord.y * _canvas.baseTexture.height;
 
 			// The end point is scaled slightly from the start, so the erase draws a single stamp.
 			_canvas.TempleteErase(pos, pos * 1.001f, 0, wipeTex);

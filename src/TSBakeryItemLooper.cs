@@ -17,7 +17,7 @@ public class TSBakeryItemLooper : TSBakeryItem {
 
 	protected void FixedUpdate() {
 		if (isActive && !soc.isPlaying) {
-			transform.position += (Vector3)dirVec * 1f;
+			transform.position += (Vector3)dirVec;
 			soc.PlayCurrentSequence();
 		}
 	}

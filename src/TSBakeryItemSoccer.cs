@@ -27,7 +27,7 @@ public class TSBakeryItemSoccer : TSBakeryItem {
 	/// </summary>
 	protected void FixedUpdate() {
 		if (burstCount > 0) {
-			Vector3 ObjectToViewportPos = Camera.main.WorldToViewportPoint(transform.position);
+			Vector3 viewportPos = Camera.main.WorldToViewportPoint(transform.position);
 			// Half the sprite size converted to viewport units, measured from the viewport centre
 			// at 0.5.
 			float offsetX = Camera.main.WorldToViewportPoint(Vector2.one * spriteRenderer.bounds.size.x * 0.5f).x - 0.5f;
@@ -37,19 +37,19 @@ public class TSBakeryItemSoccer : TSBakeryItem {
 			bool isCollide = false;
 			// The velocity sign check stops a sprite already heading back inside from flipping
 			// twice.
-			if (ObjectToViewportPos.x < offsetX && dirVec.x < 0) {
+			if (viewportPos.x < offsetX && dirVec.x < 0) {
 				GetComponent<Rigidbody2D>().velocity = dirVec.V2FlipX();
 				isCollide = true;
 			}
-			if (1 - offsetX < ObjectToViewportPos.x && dirVec.x > 0) {
+			if (1 - offsetX < viewportPos.x && dirVec.x > 0) {
 				GetComponent<Rigidbody2D>().velocity = dirVec.V2FlipX();
 				isCollide = true;
 			}
-			if (ObjectToViewportPos.y < offsetY && dirVec.y < 0) {
+			if (viewportPos.y < offsetY && dirVec.y < 0) {
 				GetComponent<Rigidbody2D>().velocity = dirVec.V2FlipY();
 				isCollide = true;
 			}
-			if (1 - offsetY < ObjectToViewportPos.y && dirVec.y > 0) {
+			if (1 - offsetY < viewportPos.y && dirVec.y > 0) {
 				GetComponent<Rigidbody2D>().velocity = dirVec.V2FlipY();
 				isCollide = true;
 			}
