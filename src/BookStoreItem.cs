@@ -135,14 +135,14 @@ public class BookStoreItem : TSBehaviour
 
                 // Every layer is lowered by 0.25 together while grabbed, so the book keeps its
                 // shape and reads as pressed.
-                float shiftAngle = -0.25f;
+                float shiftY = -0.25f;
 
 
                 wakuSp.sprite = spriteWakuGrabbed;
 
-                bg.transform.localPosition = new Vector2(bgDefPos.x, bgDefPos.y + shiftAngle);
-                image.transform.localPosition = new Vector2(imageDefPos.x, imageDefPos.y + shiftAngle);
-                wakuSp.transform.localPosition = new Vector2(wakuSpDefPos.x, wakuSpDefPos.y + shiftAngle);
+                bg.transform.localPosition = new Vector2(bgDefPos.x, bgDefPos.y + shiftY);
+                image.transform.localPosition = new Vector2(imageDefPos.x, imageDefPos.y + shiftY);
+                wakuSp.transform.localPosition = new Vector2(wakuSpDefPos.x, wakuSpDefPos.y + shiftY);
 
                 break;
         }

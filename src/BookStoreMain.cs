@@ -161,8 +161,8 @@ public class BookStoreMain : MonoBehaviour
     /// snaps to the nearest slot.
     /// </summary>
     public int ConvertPosToIndex(float posX){
-        float dot = posX - (curBookNum - 1) * 0.5f * -curBookInterval;
-        return Mathf.RoundToInt (dot / curBookInterval) + 1;
+        float offset = posX - (curBookNum - 1) * 0.5f * -curBookInterval;
+        return Mathf.RoundToInt (offset / curBookInterval) + 1;
     }
 
     public float ConvertIndexToPos(int index){
