@@ -7,7 +7,7 @@ public class BoutiqueCurtainRope : MonoBehaviour {
 	BoutiqueStateManager sm;
 	TSDragableLimited tsdl;
 
-	bool methodCallFlag = false;
+	bool fittingRequested = false;
 	// Use this for initialization
 	void Start () {
 		sm = FindObjectOfType<BoutiqueStateManager>();
@@ -16,13 +16,13 @@ public class BoutiqueCurtainRope : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (sm.state == BoutiqueStateManager.SceneState.SELECT && tsdl.isLimitY && !methodCallFlag) {
+		if (sm.state == BoutiqueStateManager.SceneState.SELECT && tsdl.isLimitY && !fittingRequested) {
 			sm.EnterStateFitting();
-			methodCallFlag = true;
+			fittingRequested = true;
 		}
 		// Re-arms only after release, so holding the rope at the limit does not retrigger.
-		if (!tsdl.isGrabbed && methodCallFlag) {
-			methodCallFlag = false;
+		if (!tsdl.isGrabbed && fittingRequested) {
+			fittingRequested = false;
 		}
 	}
 }

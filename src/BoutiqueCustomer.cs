@@ -58,7 +58,7 @@ public class BoutiqueCustomer : TSBehaviour {
 			// burst off.
 			voltage += 50;
 			if (voltage > 100) {
-				GameObject bomb = (GameObject)Instantiate(bombPrefab, transform.position, Quaternion.identity);
+				GameObject bomb = Instantiate(bombPrefab, transform.position, Quaternion.identity);
 				bomb.transform.localScale = Vector3.one * 2;
 				AudioManager.Instance.PlaySE(bombSE);
 				wearOff = true;
@@ -96,11 +96,11 @@ public class BoutiqueCustomer : TSBehaviour {
 	public void FittingItems(List<TSBoutiqueDisplayItem> itemsList) {
 		DisableAllItems();
 		foreach(TSBoutiqueDisplayItem item in itemsList) {
-			// Each item name must match a child of the customer; an unmatched name leaves zmItem
+			// Each item name must match a child of the customer; an unmatched name leaves wornItem
 			// null.
-			Transform zmItem = transform.Find(item.name);
-			SpriteActivator.SetActiveSprite(zmItem.gameObject, true);
-			zmItem.GetComponent<SpriteRenderer>().color = item.curColor;
+			Transform wornItem = transform.Find(item.name);
+			SpriteActivator.SetActiveSprite(wornItem.gameObject, true);
+			wornItem.GetComponent<SpriteRenderer>().color = item.curColor;
 		}
 		hasWeared = itemsList.Count > 0;
 
