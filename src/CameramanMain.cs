@@ -126,13 +126,13 @@ public class CameramanMain : MonoBehaviour {
 
 	void Setup () {
 		for (int i = 0; i < curMobNum; i++) {
-			var tmpMob = Instantiate (mobPrefabs.GetRandomOne());
+			var mob = Instantiate (mobPrefabs.GetRandomOne());
 			// Positions come from the layout for the current count, e.g. three people use
 			// mobRootLists[2], slots 0 to 2.
-			SpriteRenderer tmpRoot = mobRootLists [curMobNum - 1].mobRootList [i];
-			tmpMob.transform.position = tmpRoot.transform.position;
-			tmpMob.SetSortingOrder (tmpRoot.sortingOrder);
-			curMobList.Add (tmpMob);
+			SpriteRenderer root = mobRootLists [curMobNum - 1].mobRootList [i];
+			mob.transform.position = root.transform.position;
+			mob.SetSortingOrder (root.sortingOrder);
+			curMobList.Add (mob);
 		}
 		shape.Reset ();
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySE (hintNA);
@@ -169,9 +169,8 @@ public class CameramanMain : MonoBehaviour {
 	}
 
 	void DestroyAllPicture(){
-		CameramanPicture[] tmpChildren = FindObjectsOfType<CameramanPicture> ();
-		foreach(CameramanPicture child in tmpChildren){
-			Destroy (child.gameObject);
+		foreach(CameramanPicture picture in FindObjectsOfType<CameramanPicture> ()){
+			Destroy (picture.gameObject);
 		}
 	}
 

@@ -99,9 +99,9 @@ public class CameramanMob : TSBehaviour {
 		aos.SelectObjectByIndex (index);
 	}
 
-	public void SetSortingOrder(int num){
+	public void SetSortingOrder(int order){
 		foreach(SpriteRenderer cSp in childSpList){
-			cSp.sortingOrder = num;
+			cSp.sortingOrder = order;
 		}
 	}
 }

@@ -19,7 +19,7 @@ public class CameramanPicture : MonoBehaviour {
 	[SerializeField] GameObject pictureWhiteObject;
 	[SerializeField] GameObject pictureImageObject;
 	private SortingLayer imageSort;
-	SpriteRenderer pirctureWhiteSp;
+	SpriteRenderer pictureWhiteSp;
 	[SerializeField] Camera renderTextureCamera;
 
 	// Use this for initialization
@@ -41,11 +41,11 @@ public class CameramanPicture : MonoBehaviour {
 	}
 
 	void SetSortingOrder(){
-		List<CameramanPicture> tmpPictures = FindObjectsOfType<CameramanPicture> ().ToList();
-		if (tmpPictures.Count != 0) {
+		List<CameramanPicture> pictures = FindObjectsOfType<CameramanPicture> ().ToList();
+		if (pictures.Count != 0) {
 			// Stacks above the highest existing picture; this picture is in that list too, and
 			// steps of 2 leave room for the image at order + 1.
-			int newestNum = tmpPictures.OrderByDescending (pic => pic.picSortingOrder).ToArray () [0].picSortingOrder;
+			int newestNum = pictures.OrderByDescending (pic => pic.picSortingOrder).ToArray () [0].picSortingOrder;
 			picSortingOrder = newestNum+2;
 		}
 		imageSort.OrderInLayer = picSortingOrder + 1;

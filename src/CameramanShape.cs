@@ -48,15 +48,15 @@ public class CameramanShape : TSBehaviour {
 		bool isSuccess = main.ShootResultCheck ();
 
 		// 写真を生成する
-		var tmpPicture = Instantiate (picturePrefab);
+		var picture = Instantiate (picturePrefab);
 		if (isSuccess) {
-			tmpPicture.GetComponent<CameramanPicture> ().pictureState = CameramanPicture.PictureState.SUCCESS;
+			picture.GetComponent<CameramanPicture> ().pictureState = CameramanPicture.PictureState.SUCCESS;
 			aos.SelectObjectByIndex (0);
 			// Stops any pending reaction so quick repeat shots do not stack poses or voices.
 			StopCoroutine ("SetShapePose");
 			StartCoroutine ("SetShapePose", true);
 		} else {
-			tmpPicture.GetComponent<CameramanPicture> ().pictureState = CameramanPicture.PictureState.FAIL;
+			picture.GetComponent<CameramanPicture> ().pictureState = CameramanPicture.PictureState.FAIL;
 			aos.SelectObjectByIndex (0);
 			StopCoroutine ("SetShapePose");
 			StartCoroutine ("SetShapePose", false);
