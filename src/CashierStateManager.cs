@@ -75,8 +75,8 @@ public class CashierStateManager : MonoBehaviour
                     curCostomerIndex = (curCostomerIndex + 1) % costomerArray.Length;
 
                     GameObject[] baskets = costomerArray[curCostomerIndex].baskets;
-                    curBasket = Instantiate(baskets[Random.Range(0, baskets.Length)]) as GameObject;
-                    curChara = Instantiate(costomerArray[curCostomerIndex].chara) as GameObject;
+                    curBasket = Instantiate(baskets[Random.Range(0, baskets.Length)]);
+                    curChara = Instantiate(costomerArray[curCostomerIndex].chara);
 
                     curBasket.transform.position = basketTgt.position + Vector3.left * 20f;
                     curChara.transform.position = charaTgt.position + Vector3.left * 25f;

@@ -80,7 +80,7 @@ public class TSCashierItem : TSBehaviour
             isScaned = true;
             isLeaving = true;
 
-            GameObject line = Instantiate(sm.scanLine, transform.position, transform.rotation) as GameObject;
+            GameObject line = Instantiate(sm.scanLine, transform.position, transform.rotation);
             line.transform.localScale = transform.lossyScale;
             line.GetComponent<PositionFollower>().followObj = transform;
             line.GetComponent<SpriteMask>().sprite = this.sprite;

@@ -57,26 +57,26 @@ public class TSCashierShape : TSBehaviour
 		if (!CheckNormal())
 			return;
 		string voiceName = "Cashier/";
-		string _soc_name = string.Empty;
+		string sequenceName = string.Empty;
 		if (sm.state == CashierStateManager.SceneState.SCAN) {
 			if (sm.isSurprised) {
 				voiceName += "_NA/gege";
-				_soc_name = "surprise1";
+				sequenceName = "surprise1";
 			} else {
 				voiceName += Random.value > 0.5f ? "_NA/syohin1" : "_NA/syohin2";
-				_soc_name = "regi";
+				sequenceName = "regi";
 			}
 		} else if (sm.state == CashierStateManager.SceneState.RESULT || sm.state == CashierStateManager.SceneState.CHANGE) {
 			voiceName += Random.value > 0.5f ? "_NA/arigato" : "_NA/mataokosi";
-			_soc_name = "greet";
+			sequenceName = "greet";
 		} else {
 			voiceName += "_NA/irassyaimase";
-			_soc_name = "greet";
+			sequenceName = "greet";
 		}
 		if(voiceName != string.Empty)
 			Voice (voiceName);
-		if(_soc_name != string.Empty)
-			ChangeSprite (_soc_name);
+		if(sequenceName != string.Empty)
+			ChangeSprite (sequenceName);
 	}
 
 	public void Voice(string path){
