@@ -18,14 +18,14 @@ public class FireBuildBehaviour : MonoBehaviour {
 	/// least as many child flames as rescuee prefabs.
 	/// </summary>
 	protected virtual void Setting(){
-		foreach(FireFlameBehaviour flbv in GetComponentsInChildren<FireFlameBehaviour>()){
-			flameList.Add(flbv);
+		foreach(FireFlameBehaviour flame in GetComponentsInChildren<FireFlameBehaviour>()){
+			flameList.Add(flame);
 		}
 
 		flameList.ShuffleList ();
 
 		for(int i = 0; i < rescueePrefabArray.Length; i++){
-			GameObject rescuee = (GameObject)Instantiate(rescueePrefabArray[i],flameList[i].transform.position,Quaternion.identity) as GameObject;
+			GameObject rescuee = Instantiate(rescueePrefabArray[i],flameList[i].transform.position,Quaternion.identity);
 			rescuee.transform.parent=transform;
 			rescueeList.Add(rescuee.GetComponent<FireRescueeSprite>());
 
@@ -45,13 +45,13 @@ public class FireBuildBehaviour : MonoBehaviour {
 
 		// Entries for destroyed flames stay in the list, so null entries are skipped. The building
 		// is done once no flame or rescuee is left.
-		foreach(FireFlameBehaviour flbv in flameList){
-			if(flbv!=null)
-				if(flbv.isRemain)
+		foreach(FireFlameBehaviour flame in flameList){
+			if(flame!=null)
+				if(flame.isRemain)
 					done = false;
 		}
-		foreach(FireRescueeSprite spr in rescueeList){
-			if(spr.isRemain)
+		foreach(FireRescueeSprite rescuee in rescueeList){
+			if(rescuee.isRemain)
 				done = false;
 		}
 

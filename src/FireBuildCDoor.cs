@@ -78,8 +78,8 @@ public class FireBuildCDoor : TSBehaviour {
 	}
 
 	private void MakeRescuee(){
-		GameObject objBody = Instantiate(rescueePrefabs[Random.Range(0,rescueePrefabs.Length)]) as GameObject;
-		objBody.transform.position = transform.position;
-		objBody.transform.parent = sm.curBuildObject.transform;
+		GameObject rescuee = Instantiate(rescueePrefabs[Random.Range(0,rescueePrefabs.Length)]);
+		rescuee.transform.position = transform.position;
+		rescuee.transform.parent = sm.curBuildObject.transform;
 	}
 }

@@ -8,8 +8,8 @@ public class FireCakeBehaviour : FireBuildBehaviour {
 	/// Unlike the base, no flames are swapped for rescuees and the list is not shuffled.
 	/// </summary>
 	protected override void Setting(){
-		foreach(FireFlameBehaviour flbv in GetComponentsInChildren<FireFlameBehaviour>()){
-			flameList.Add(flbv);
+		foreach(FireFlameBehaviour flame in GetComponentsInChildren<FireFlameBehaviour>()){
+			flameList.Add(flame);
 		}
 	}
 

@@ -90,7 +90,7 @@ public class FireFighterStateManager : MonoBehaviour {
 
 	void Update () {
 		// Tire circumference: diameter taken from the sprite width, times pi.
-		float tennHouTansaRoom = tireEaseRot_F.GetComponent<Renderer>().bounds.size.x*Mathf.PI;
+		float tireCircumference = tireEaseRot_F.GetComponent<Renderer>().bounds.size.x*Mathf.PI;
 
 		SequencialObjectController sirenSOC = FindObjectOfType<FireFighterSiren>().GetComponent<SequencialObjectController>();
 
@@ -106,8 +106,8 @@ public class FireFighterStateManager : MonoBehaviour {
 				tireEaseRot_R.duration = moveDurationInit;
 				// Turns the tires 360 degrees per circumference covered, so they roll without
 				// sliding. For distance 10 and circumference 2.5 that is -1440 degrees.
-				tireEaseRot_F.EaseRotate(new Vector3(0,0,tireEaseRot_F.transform.eulerAngles.z + -360*moveDistance/2/tennHouTansaRoom));
-				tireEaseRot_R.EaseRotate(new Vector3(0,0,tireEaseRot_R.transform.eulerAngles.z + -360*moveDistance/2/tennHouTansaRoom));
+				tireEaseRot_F.EaseRotate(new Vector3(0,0,tireEaseRot_F.transform.eulerAngles.z + -360*moveDistance/2/tireCircumference));
+				tireEaseRot_R.EaseRotate(new Vector3(0,0,tireEaseRot_R.transform.eulerAngles.z + -360*moveDistance/2/tireCircumference));
 
 				ChangeState(SceneState.SETTING);
 				break;}
@@ -140,9 +140,9 @@ public class FireFighterStateManager : MonoBehaviour {
 			case SceneState.PLAY:{
 				// Blowing louder than 10 into the microphone reaches every flame at once.
 				if(micInput.loudness > 10){
-					foreach(FireFlameBehaviour flbv in flameArray){
-						if(flbv!=null)
-							flbv.OnBlow();
+					foreach(FireFlameBehaviour flame in flameArray){
+						if(flame!=null)
+							flame.OnBlow();
 					}
 				}
 
@@ -156,10 +156,10 @@ public class FireFighterStateManager : MonoBehaviour {
 				// Only buildings whose name contains "cake" get confetti, which is spawned 5 units
 				// above them.
 				if(mUpdateCount==1 && curBuildObject.name.IndexOf("cake")>=0){
-					Vector3 vec = curBuildObject.transform.position;
-					vec.y += 5;
+					Vector3 emitterPos = curBuildObject.transform.position;
+					emitterPos.y += 5;
 
-					confettiEmitter = Instantiate(curBuildObject.GetComponent<FireCakeBehaviour>().GetConfettiEmitter(),vec,curBuildObject.transform.rotation)as GameObject;
+					confettiEmitter = Instantiate(curBuildObject.GetComponent<FireCakeBehaviour>().GetConfettiEmitter(),emitterPos,curBuildObject.transform.rotation);
 				}
 
 				waterArchRenderer.SetActiveWater(false);
@@ -206,8 +206,8 @@ public class FireFighterStateManager : MonoBehaviour {
 					worldMoveTgt.EaseMove();
 					tireEaseRot_F.duration = moveDuration;
 					tireEaseRot_R.duration = moveDuration;
-					tireEaseRot_F.EaseRotate(new Vector3(0,0,tireEaseRot_F.transform.eulerAngles.z + -360*moveDistance/tennHouTansaRoom));
-					tireEaseRot_R.EaseRotate(new Vector3(0,0,tireEaseRot_R.transform.eulerAngles.z + -360*moveDistance/tennHouTansaRoom));
+					tireEaseRot_F.EaseRotate(new Vector3(0,0,tireEaseRot_F.transform.eulerAngles.z + -360*moveDistance/tireCircumference));
+					tireEaseRot_R.EaseRotate(new Vector3(0,0,tireEaseRot_R.transform.eulerAngles.z + -360*moveDistance/tireCircumference));
 
 					SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("FireFighter/siren", false);
 					sirenSOC.PlaySequence("siren");
@@ -244,9 +244,9 @@ public class FireFighterStateManager : MonoBehaviour {
 
 		// monsterDebug is set false here, so the inspector value never forces a monster.
 		monsterDebug = false;
-		GameObject objMob;
+		GameObject buildObj;
 		if( (!isInit && Random.value < surpriseRate) || monsterDebug){
-			objMob = GameObject.Instantiate(surpriseBuildPrefabArray[Random.Range(0,surpriseBuildPrefabArray.Length)]);
+			buildObj = GameObject.Instantiate(surpriseBuildPrefabArray[Random.Range(0,surpriseBuildPrefabArray.Length)]);
 			surpriseRate = 0;
 		}else{
 			// Normal buildings come in order and wrap to the first after the last.
@@ -254,15 +254,15 @@ public class FireFighterStateManager : MonoBehaviour {
 				curBuildIndex = 0;
 			}
 
-			objMob = GameObject.Instantiate(buildPrefabArray[curBuildIndex]);
+			buildObj = GameObject.Instantiate(buildPrefabArray[curBuildIndex]);
 			surpriseRate +=0.1f;
 		}
 
 		// The first building sits at half the distance, the same half move made from BEGIN.
-		objMob.transform.position=buildPosTgt.position+Vector3.right*posDist;
-		objMob.GetComponent<ParallaxMove>().moveTgt = worldMoveTgt.transform;
+		buildObj.transform.position=buildPosTgt.position+Vector3.right*posDist;
+		buildObj.GetComponent<ParallaxMove>().moveTgt = worldMoveTgt.transform;
 
-		return objMob.GetComponent<FireBuildBehaviour>();
+		return buildObj.GetComponent<FireBuildBehaviour>();
 	}
 
 	private void SceneSetting(){

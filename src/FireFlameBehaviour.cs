@@ -60,17 +60,17 @@ public class FireFlameBehaviour : MonoBehaviour {
 	}
 
 	protected virtual void ChangeFlame(){
-		int ID;
+		int animeID;
 
 		// Above 0.8 the third animation is used, above 0.4 the second, otherwise the first.
 		if(baseScale > 0.8f)
-			ID = 3;
+			animeID = 3;
 		else if (baseScale > 0.4f)
-			ID = 2;
+			animeID = 2;
 		else
-			ID = 1;
+			animeID = 1;
 
-		anim.SetInteger("flameAnimeID", ID);
+		anim.SetInteger("flameAnimeID", animeID);
 	}
 
 	void OnTriggerEnter2D(Collider2D col) {

@@ -125,8 +125,8 @@ public class FireMonsterBehaviour : FireBuildBehaviour {
 		mUpdateCount++;
 	}
 
-	private void ChangeState(ClassState s) {
-		state = s;
+	private void ChangeState(ClassState tgtState) {
+		state = tgtState;
 		mUpdateCount = 0;
 	}
 

@@ -25,13 +25,13 @@ public class FireTgtBehaviour : MonoBehaviour {
 					GetComponent<EaserMove> ().EaseMove (tgtPos);
 				}
 			} else {
-				SetupScript ();
+				PickRandomTgt ();
 			}
 		}
 	}
 
 	public void SetRandomTgt(){
-		SetupScript ();
+		PickRandomTgt ();
 		isSet = true;
 	}
 
@@ -39,11 +39,11 @@ public class FireTgtBehaviour : MonoBehaviour {
 		isSet = false;
 	}
 
-	private void SetupScript(){
+	private void PickRandomTgt(){
 		tgt.Clear ();
 
-		GameObject[] list =  GameObject.FindGameObjectsWithTag("Fire_WaterCollision");
-		foreach (GameObject g in list) {
+		GameObject[] candidates =  GameObject.FindGameObjectsWithTag("Fire_WaterCollision");
+		foreach (GameObject g in candidates) {
 			// The ground and the monster's body are excluded, so only other water targets are
 			// picked.
 			if (g.name != "ground" && g.name != "body_fire") {
