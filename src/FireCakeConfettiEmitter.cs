@@ -31,15 +31,15 @@ public class FireCakeConfettiEmitter : MonoBehaviour {
 		// and a 0.12 s frame, two spawn and 0.02 s carries over.
 		while(updateCount>1/emitRate){
 			Vector3 basePos = new Vector3((Random.value - 0.5f) * emitRect.x,(Random.value - 0.5f) * emitRect.y,0);
-			GameObject rain = (GameObject)Instantiate (particleObj, transform.TransformPoint (basePos), Quaternion.identity);
-			ParticleSystemRenderer ren = rain.GetComponent<ParticleSystemRenderer>();
-			SpriteRenderer spr = rain.GetComponent<SpriteRenderer>();
-			FireRainDrop frd = rain.GetComponent<FireRainDrop>();
+			GameObject particle = Instantiate (particleObj, transform.TransformPoint (basePos), Quaternion.identity);
+			ParticleSystemRenderer ren = particle.GetComponent<ParticleSystemRenderer>();
+			SpriteRenderer spr = particle.GetComponent<SpriteRenderer>();
+			FireRainDrop frd = particle.GetComponent<FireRainDrop>();
 
 			if(frd!=null)
 				frd.emitterObj = this.gameObject;
 
-			rain.transform.localScale = particleScale;
+			particle.transform.localScale = particleScale;
 
 			// The particle renderer takes its sorting from the sprite so both draw in the same
 			// layer.
@@ -50,7 +50,7 @@ public class FireCakeConfettiEmitter : MonoBehaviour {
 		}
 	}
 
-	public void EmitterActivate(bool b){
-		isEmitting = b;
+	public void EmitterActivate(bool emitting){
+		isEmitting = emitting;
 	}
 }

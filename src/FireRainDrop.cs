@@ -36,14 +36,11 @@ public class FireRainDrop : MonoBehaviour {
 			return;
 		}
 
-		Vector3 parPos = emitterObj.transform.position;
-		float parentPosY = parPos.y;
+		float parentPosY = emitterObj.transform.position.y;
 
-		Vector3 droPos = transform.position;
-		float dropPosY = droPos.y;
+		float dropPosY = transform.position.y;
 
-		Bounds cloudBounds = cloudSpr.bounds;
-		Vector3 cloudSize = cloudBounds.size;
+		Vector3 cloudSize = cloudSpr.bounds.size;
 		// A drop more than half the cloud height above the emitter is removed.
 		if (parentPosY < dropPosY - (cloudSize.y/2)) {
 			Destroy (this.gameObject);

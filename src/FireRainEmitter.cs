@@ -32,7 +32,7 @@ public class FireRainEmitter : MonoBehaviour {
 			// Random offset within a rectangle of emitRect centred on the emitter, in its local
 			// space.
 			Vector3 randPos = new Vector3 ((UnityEngine.Random.value-0.5f) * emitRect.x, (UnityEngine.Random.value-0.5f) * emitRect.y, 0);
-			GameObject drop = Instantiate (particleObj, transform.TransformPoint(randPos), Quaternion.identity) as GameObject;
+			GameObject drop = Instantiate (particleObj, transform.TransformPoint(randPos), Quaternion.identity);
 
 			ParticleSystemRenderer psr = drop.GetComponent<ParticleSystemRenderer> ();
 			SpriteRenderer sr = drop.GetComponent<SpriteRenderer> ();
@@ -52,7 +52,7 @@ public class FireRainEmitter : MonoBehaviour {
 		}
 	}
 
-	public void EmitterActivate(bool b){
-		isEmitting = b;
+	public void EmitterActivate(bool emitting){
+		isEmitting = emitting;
 	}
 }

@@ -87,39 +87,39 @@ public class FireRescueeSprite : TSBehaviour {
 	protected override void OnTouchBegan(PointerEventData eventData){
 		anim.SetBool ("isWet", false);
 
-		string voiceS = string.Empty;
+		string voiceName = string.Empty;
 		if (isRemain) {
 			// Range(0,3) yields 0 to 2, so the default case never runs.
 			switch (UnityEngine.Random.Range(0,3)) {
 			case 0:
-				voiceS = "FireFighter/_NA/_rescuee/kocchikocchi";
+				voiceName = "FireFighter/_NA/_rescuee/kocchikocchi";
 				break;
 			case 1:
-				voiceS = "FireFighter/_NA/_rescuee/tasukete";
+				voiceName = "FireFighter/_NA/_rescuee/tasukete";
 				break;
 			case 2:
-				voiceS = "FireFighter/_NA/_rescuee/ooi";
+				voiceName = "FireFighter/_NA/_rescuee/ooi";
 				break;
 			default:
-				voiceS = "FireFighter/_NA/_rescuee/hya";
+				voiceName = "FireFighter/_NA/_rescuee/hya";
 				break;
 			}
 		} else {
-			voiceS = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
+			voiceName = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
 
 			// Touching after rescue calls Rescue again, which resets its state.
 			Rescue ();
 
 			anim.SetBool ("isGrabbed", true);
 		}
-		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceS, voiceHandle);
+		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
 	}
 	protected override void OnTouchMove(PointerEventData eventData){
 		if (isRemain) {
 			// Pulling more than one unit from the snap target counts as a rescue.
 			if (Vector3.Distance (transform.position, (Vector3)tsps.tgtPos) > 1f) {
-				string voiceS = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
-				voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceS, voiceHandle);
+				string voiceName = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
+				voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
 
 				anim.SetBool ("isGrabbed", true);
 				Rescue ();
@@ -156,10 +156,10 @@ public class FireRescueeSprite : TSBehaviour {
 				GetComponent<Rigidbody2D> ().gravityScale = 5f;
 				gravityValue = 0;
 
-				float stre = sm.nowWaterPower;
-				Vector2 rot = (Vector2)transform.position - (Vector2)col.transform.position;
-				rot = rot.normalized * stre*10000;
-				GetComponent<Rigidbody2D> ().AddForce(rot);
+				float power = sm.nowWaterPower;
+				Vector2 force = (Vector2)transform.position - (Vector2)col.transform.position;
+				force = force.normalized * power*10000;
+				GetComponent<Rigidbody2D> ().AddForce(force);
 			} else {
 				transform.localScale = Vector3.one * UnityEngine.Random.Range (0.9f, 1.1f);
 
@@ -171,32 +171,32 @@ public class FireRescueeSprite : TSBehaviour {
 
 					anim.SetTrigger("isBlowed");
 
-					float stre = sm.nowWaterPower;
-					Vector2 rot = (Vector2)transform.position - (Vector2)col.transform.position;
-					rot = rot.normalized * stre*1000;
-					GetComponent<Rigidbody2D> ().AddForce (rot,ForceMode2D.Impulse);
+					float power = sm.nowWaterPower;
+					Vector2 force = (Vector2)transform.position - (Vector2)col.transform.position;
+					force = force.normalized * power*1000;
+					GetComponent<Rigidbody2D> ().AddForce (force,ForceMode2D.Impulse);
 				}
 			}
 
 			// Voice plays only when not already wet, so continuous spraying does not repeat it.
 			if (wetCount == 0) {
-				string voiceS = string.Empty;
+				string voiceName = string.Empty;
 				switch (UnityEngine.Random.Range(0,3)) {
 				case 0:
-					voiceS = "FireFighter/_NA/_rescuee/uwa";
+					voiceName = "FireFighter/_NA/_rescuee/uwa";
 					break;
 				case 1:
-					voiceS = "FireFighter/_NA/_rescuee/pupepope";
+					voiceName = "FireFighter/_NA/_rescuee/pupepope";
 					break;
 				case 2:
-					voiceS = "FireFighter/_NA/_rescuee/tsumeta";
+					voiceName = "FireFighter/_NA/_rescuee/tsumeta";
 					break;
 				default:
-					voiceS = "FireFighter/_NA/_rescuee/uwa";
+					voiceName = "FireFighter/_NA/_rescuee/uwa";
 					break;
 				}
 
-				voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceS, voiceHandle);
+				voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
 			}
 			// Stays wet for 30 frames after the last contact.
 			wetCount = 30;
@@ -226,7 +226,7 @@ public class FireRescueeSprite : TSBehaviour {
 		GetComponent<Renderer> ().sortingOrder = 30;
 	}
 
-	public void SetIsFall(bool flag){
-		isFall = flag;
+	public void SetIsFall(bool fall){
+		isFall = fall;
 	}
 }

@@ -41,8 +41,8 @@ public class FireRescueeSpriteRunning : TSBehaviour {
 		GetComponent<Rigidbody2D>().gravityScale = 5f;
 		wetCount = 0;
 
-		string voiceS = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
-		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceS, voiceHandle);
+		string voiceName = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
+		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
 	}
 
 	// Update is called once per frame
@@ -71,8 +71,8 @@ public class FireRescueeSpriteRunning : TSBehaviour {
 	protected override void OnTouchBegan(PointerEventData eventData){
 		anim.SetBool ("isWet", false);
 
-		string voiceS = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
-		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceS, voiceHandle);
+		string voiceName = UnityEngine.Random.value > 0.5f ? "FireFighter/_NA/_rescuee/arigato" : "FireFighter/_NA/_rescuee/tasukatta";
+		voiceHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE(voiceName, voiceHandle);
 	}
 
 	protected override void OnTouchEnd(PointerEventData eventData){
@@ -103,10 +103,10 @@ public class FireRescueeSpriteRunning : TSBehaviour {
 				GetComponent<Rigidbody2D> ().gravityScale = 5f;
 				gravityValue = 0;
 
-				float stre = sm.nowWaterPower;
-				Vector2 rot = (Vector2)transform.position - (Vector2)col.transform.position;
-				rot = rot.normalized * stre*10000;
-				GetComponent<Rigidbody2D> ().AddForce(rot);
+				float power = sm.nowWaterPower;
+				Vector2 force = (Vector2)transform.position - (Vector2)col.transform.position;
+				force = force.normalized * power*10000;
+				GetComponent<Rigidbody2D> ().AddForce(force);
 			}
 
 			if (wetCount == 0) {
@@ -124,7 +124,7 @@ public class FireRescueeSpriteRunning : TSBehaviour {
 		}
 	}
 
-	public void SetIsFall(bool flag){
-		isFall = flag;
+	public void SetIsFall(bool fall){
+		isFall = fall;
 	}
 }

@@ -106,8 +106,8 @@ public class FireShapeFighting : MonoBehaviour {
 		}
 	}
 
-	public void SetIsFall(bool flag){
-		if (flag) {
+	public void SetIsFall(bool fall){
+		if (fall) {
 			//重力あげる
 			GetComponent<Rigidbody2D>().gravityScale = 1f;
 
@@ -120,7 +120,7 @@ public class FireShapeFighting : MonoBehaviour {
 			gravityValue = 0f;
 		}
 
-		isFall = flag;
+		isFall = fall;
 	}
 
 	private void FallStart() {
@@ -134,8 +134,8 @@ public class FireShapeFighting : MonoBehaviour {
 		move.EaseMove ();
 	}
 
-	private void ActivateNormalNozzle(bool b){
-		if (b) {
+	private void ActivateNormalNozzle(bool activate){
+		if (activate) {
 			nozzleScaleSnap.enabled = true;
 		} else {
 			nozzleScaleSnap.enabled = false;
@@ -151,8 +151,8 @@ public class FireShapeFighting : MonoBehaviour {
 	}
 
 	//ノズル持つかエンジン持つか、水撒き仕組みを二つ借りてるシステム（150616）
-	public void ChangeIsOnEngine(bool flag){
-		if (!flag) {
+	public void ChangeIsOnEngine(bool onEngine){
+		if (!onEngine) {
 			isOnEngine = false;
 			waterArchRenderer.sPosObj = waterStartNull [0].transform;
 			waterArchRenderer.speedFactor = 0.12f;
@@ -236,13 +236,13 @@ public class FireShapeFighting : MonoBehaviour {
 	}
 
 	private IEnumerator SettingGetOff(){
-		float _t = 0;
+		float elapsed = 0;
 
 		ActivateNormalNozzle (true);
 		ChangeIsOnEngine(false);
 
-		while (_t < settingGetOffTime) {
-			_t += Time.deltaTime;
+		while (elapsed < settingGetOffTime) {
+			elapsed += Time.deltaTime;
 			yield return new WaitForEndOfFrame ();
 		}
 
@@ -255,7 +255,7 @@ public class FireShapeFighting : MonoBehaviour {
 		// The nozzle is reset to full size before the jump so it shows again.
 		nozzleScaleSnap.transform.localScale = Vector3.one;
 
-		float _t = 0;
+		float elapsed = 0;
 
 		EaserMoveParabola	move = GetComponent<EaserMoveParabola>();
 		EaserRotate	rot = GetComponent<EaserRotate>();
@@ -276,8 +276,8 @@ public class FireShapeFighting : MonoBehaviour {
 		rot.EaseRotate ();
 		scale.EaseScale (new Vector3 (1.3f, 1.3f, 1.3f));
 
-		while (_t < 0.1f) {
-			_t += Time.deltaTime;
+		while (elapsed < 0.1f) {
+			elapsed += Time.deltaTime;
 			yield return new WaitForEndOfFrame ();
 		}
 
@@ -285,7 +285,7 @@ public class FireShapeFighting : MonoBehaviour {
 	}
 
 	private IEnumerator NozzleRemoveAnim(){
-		float _t = 0;
+		float elapsed = 0;
 
 		EaserRotate nozzleEaserRotate = nozzleEaserScale.GetComponent<EaserRotate>();
 		nozzleEaserRotate.duration = 0.3f;
@@ -294,10 +294,10 @@ public class FireShapeFighting : MonoBehaviour {
 		nozzleEaserRotate.EaseRotate (new Vector3 (0, 0, nozzleEaserRotate.transform.eulerAngles.z - 360f));
 
 		//ここしばらくウェイト
-		_t = 0;
+		elapsed = 0;
 		// Waits 0.1 seconds between steps: shrink to 0.8, pop to 1.2, then shrink to zero.
-		while (_t < 0.1f) {
-			_t += Time.deltaTime;
+		while (elapsed < 0.1f) {
+			elapsed += Time.deltaTime;
 			yield return new WaitForEndOfFrame ();
 		}
 
@@ -305,9 +305,9 @@ public class FireShapeFighting : MonoBehaviour {
 		nozzleEaserScale.EaseScale (Vector3.one * 1.2f);
 
 		//しばらくウェイト
-		_t = 0;
-		while (_t < 0.1f) {
-			_t += Time.deltaTime;
+		elapsed = 0;
+		while (elapsed < 0.1f) {
+			elapsed += Time.deltaTime;
 			yield return new WaitForEndOfFrame ();
 		}
 
