@@ -18,23 +18,23 @@ public class FlowerCage : MonoBehaviour {
 	void Update () {
 		if(isSwing) {
 			// Progress runs 0 to 1 per loop, so 16π gives eight full swings per loop of the music.
-			float pgs = fsm.GetBandProgress() * 16f * Mathf.PI;
+			float phase = fsm.GetBandProgress() * 16f * Mathf.PI;
 			
-			float ang = amp * Mathf.Sin(pgs);
+			float ang = amp * Mathf.Sin(phase);
 			transform.rotation = Quaternion.Euler(0f,0f,ang);
 		}
 	}
 
-	public void SetSwing(bool b) {
+	public void SetSwing(bool swing) {
 		//for manualy play
-		isSwing = b;
-		if(b) {
-			float dst = cageBody.localPosition.y - cageDefLength;
+		isSwing = swing;
+		if(swing) {
+			float lift = cageBody.localPosition.y - cageDefLength;
 			// Raising the cage speeds up twice as strongly as lowering it slows down; e.g. +0.4
 			// gives pitch 1.2 and -0.4 gives 0.9.
-			dst = dst >= 0f? dst * 0.5f : dst * 0.25f;
-			float p = 1f + dst;
-			fsm.ChangePitch(p);
+			lift = lift >= 0f? lift * 0.5f : lift * 0.25f;
+			float pitch = 1f + lift;
+			fsm.ChangePitch(pitch);
 		}
 	}
 

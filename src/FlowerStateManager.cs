@@ -54,11 +54,11 @@ public class FlowerStateManager : MonoBehaviour {
 	}
 
 	bool CheckBandPlaying() {
-		bool bl = false;
+		bool playing = false;
 		foreach(TSFlowerBand t in bandMember) {
-			if(t.myStage) bl = true;
+			if(t.myStage) playing = true;
 		}
-		isPlaying = bl;
+		isPlaying = playing;
 		return isPlaying;
 	}
 	
@@ -78,7 +78,7 @@ public class FlowerStateManager : MonoBehaviour {
 
 	public void MakeFlower(GameObject prefab, Vector3 pos) {
 		if(prefab == null) return;
-		GameObject plant = (GameObject)Instantiate(prefab, pos, Quaternion.identity);
+		GameObject plant = Instantiate(prefab, pos, Quaternion.identity);
 		// Spawned at zero scale; the member list is refreshed so the new flower joins the band.
 		plant.transform.localScale = Vector3.zero;
 		GetBandMember();
@@ -103,14 +103,14 @@ public class FlowerStateManager : MonoBehaviour {
 		}
 	}
 
-	public void ChangePitch(float p) {
+	public void ChangePitch(float newPitch) {
 		float prePitch = pitch;
-		pitch = p;
+		pitch = newPitch;
 		// Rescales elapsed time so the loop's fraction is kept; e.g. at 5s of 10s, pitch 1→2 gives
 		// 2.5s of 5s.
-		float dif = pitch / prePitch;
+		float pitchRatio = pitch / prePitch;
 		musicDuration = musicDurationBase / pitch;
-		bandTime = bandTime / dif;
+		bandTime = bandTime / pitchRatio;
 
 		foreach(TSFlowerBand t in bandMember) {
 			if(!t.myStage) continue;

@@ -49,8 +49,8 @@ public class TSFlowerBand : TSBehaviour
 
     virtual protected void AnimationSetting()
     {
-        SequencialObject sequencialObject = new SequencialObject();
-        SequencialObject sequencialObject2 = new SequencialObject();
+        SequencialObject playSeq = new SequencialObject();
+        SequencialObject normalSeq = new SequencialObject();
         System.Collections.Generic.List<GameObject> anims = new System.Collections.Generic.List<GameObject>();
         System.Collections.Generic.List<GameObject> normal = new System.Collections.Generic.List<GameObject>();
         // Collects children named "001", "002" and so on until the first gap, with a limit of 199;
@@ -71,16 +71,16 @@ public class TSFlowerBand : TSBehaviour
                 break;
             }
         }
-        sequencialObject.objList = anims.ToArray();
-        sequencialObject.name = "play";
-        sequencialObject.fps = 15;
-        sequencialObject.loopable = true;
+        playSeq.objList = anims.ToArray();
+        playSeq.name = "play";
+        playSeq.fps = 15;
+        playSeq.loopable = true;
         // Overwrites the first two slots, so the controller needs at least two sequences set up
         // beforehand.
-        soc.seqObjList[0] = sequencialObject;
-        sequencialObject2.objList = normal.ToArray();
-        sequencialObject2.name = "normal";
-        soc.seqObjList[1] = sequencialObject2;
+        soc.seqObjList[0] = playSeq;
+        normalSeq.objList = normal.ToArray();
+        normalSeq.name = "normal";
+        soc.seqObjList[1] = normalSeq;
     }
 
     virtual protected void StartExtra()

@@ -17,16 +17,16 @@ public class TSFlowerPot : TSBehaviour
 			fsm.SoloPlay(null);
 			return;
 		}
-		RaycastHit2D[] result;
-		result = Physics2D.RaycastAll(nozzleTop.position, Vector2.zero);
-		foreach(RaycastHit2D target in result)
+		RaycastHit2D[] hits;
+		hits = Physics2D.RaycastAll(nozzleTop.position, Vector2.zero);
+		foreach(RaycastHit2D target in hits)
 		{	
-			TSFlowerBand iszeroStage = target.collider.gameObject.GetComponent<TSFlowerBand>();
+			TSFlowerBand bandMember = target.collider.gameObject.GetComponent<TSFlowerBand>();
 			// The first staged band member under the nozzle tip gets the solo.
-			if(iszeroStage != null && iszeroStage.myStage)
+			if(bandMember != null && bandMember.myStage)
 			{
 				Debug.Log("col:"+target.collider.name);
-				fsm.SoloPlay(iszeroStage);
+				fsm.SoloPlay(bandMember);
 				return;
 			}
 		}
