@@ -26,18 +26,18 @@ public class GasFuelCap : MonoBehaviour {
 	}
 
 	void CheckNozzle() {
-		bool bl = false;
-		foreach(TSGasNozzle s in nozzleSprites) {
+		bool isNear = false;
+		foreach(TSGasNozzle nozzle in nozzleSprites) {
 			// The cap counts as open while any nozzle tip is within 4 units.
-			if(Vector3.Distance(transform.position,s.nozzleTop.position) < 4f) {
-				bl = true;
+			if(Vector3.Distance(transform.position,nozzle.nozzleTop.position) < 4f) {
+				isNear = true;
 			}
 		}
 		// Acts only on a change, so the sound plays once per opening.
-		if(isOpen != bl) {
-			isOpen = bl;
+		if(isOpen != isNear) {
+			isOpen = isNear;
 			// if just open, sound
-			if(bl) {
+			if(isNear) {
 				SpriteActivator.SetActiveSprite(openSprite,true);
 				AudioManager.Instance.PlaySE("GasStation/switch_h", false);
 			} else {

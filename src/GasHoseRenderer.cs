@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class GasHoseRenderer : CubicBezierLineRenderer {
 	
 	Vector3 nozzleDefPos;
-	Vector3 v2DefPos;
+	Vector3 subVert2DefPos;
 	
 	// Use this for initialization
 	void Start () {
@@ -12,14 +12,14 @@ public class GasHoseRenderer : CubicBezierLineRenderer {
 		// The rest positions are taken at start and used as the zero point for stretching the
 		// hose.
 		nozzleDefPos = sPosObj.position;
-		v2DefPos = subVert2.position;
+		subVert2DefPos = subVert2.position;
 
 		line.sortingLayerName = "Foreground";
 		line.sortingOrder = 0;
 
 
 		isRefilling = false;
-		moveIntavalCount = 0;
+		moveIntervalCount = 0;
 		efxList = new List<GasHoseEffect>();
 	}
 
@@ -30,7 +30,7 @@ public class GasHoseRenderer : CubicBezierLineRenderer {
 		// The hose bulges more the farther the nozzle is dragged; e.g. 10 units of drag puts the
 		// control point 4 units up.
 		subVert1.localPosition = Vector3.up * (2f+ (dist*0.2f));
-		subVert2.position = new Vector3(ePos.x, v2DefPos.y - dist);
+		subVert2.position = new Vector3(ePos.x, subVert2DefPos.y - dist);
 	}
 
 
@@ -38,30 +38,30 @@ public class GasHoseRenderer : CubicBezierLineRenderer {
 	int efxIntervalCount;
 	public GameObject efxPrefab;
 	List<GasHoseEffect> efxList;
-	int moveIntavalCount;
+	int moveIntervalCount;
 	protected override void RenderLine() {
 		base.RenderLine();
 		if(isRefilling) {
 			// Spawns a fuel blob every 10th render while refilling.
 			if((++efxIntervalCount) == 10) {
-				GameObject e = Instantiate(efxPrefab);
-				e.transform.position = sPos;
-				efxList.Add(e.GetComponent<GasHoseEffect>());
+				GameObject efx = Instantiate(efxPrefab);
+				efx.transform.position = sPos;
+				efxList.Add(efx.GetComponent<GasHoseEffect>());
 				efxIntervalCount = 0;
-				e.GetComponent<GasHoseEffect>().progress = LineVertNum-1;
+				efx.GetComponent<GasHoseEffect>().progress = LineVertNum-1;
 			}
 		}
 		if(efxList.Count > 0) {
 			// Blobs step one vertex every second render; the reverse loop keeps the indices valid
 			// while items are removed.
-			if((++moveIntavalCount)%2==0) {
+			if((++moveIntervalCount)%2==0) {
 				for(int i = efxList.Count-1; i >= 0; i--) {
-					GasHoseEffect e = efxList[i];
-					if((--e.progress) > 0) {
-						e.transform.position = vertList[e.progress];
+					GasHoseEffect efx = efxList[i];
+					if((--efx.progress) > 0) {
+						efx.transform.position = vertList[efx.progress];
 					} else {
-						efxList.Remove(e);
-						Destroy(e.gameObject);
+						efxList.Remove(efx);
+						Destroy(efx.gameObject);
 					}
 				}
 			}

@@ -10,8 +10,8 @@ public class GasOrderFukidashi : MonoBehaviour {
 		List<GameObject> list = new List<GameObject>();
 		// Only direct children that carry a GasOrderSign become choices for the selector.
 		foreach(Transform child in this.transform) {
-			GasOrderSign s = child.gameObject.GetComponent<GasOrderSign>();
-			if(s) list.Add(s.gameObject);
+			GasOrderSign sign = child.gameObject.GetComponent<GasOrderSign>();
+			if(sign) list.Add(sign.gameObject);
 		}
 		aos.objArray = list.ToArray();
 	}

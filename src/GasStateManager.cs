@@ -150,17 +150,17 @@ public class GasStateManager : MonoBehaviour
                     {
                         // Nozzle makers were placed during MakeCustomer; the nozzles they spawn
                         // are read here one frame after SELECT starts.
-                        TSGasNozzle s = nozzleMaker.GetComponent<GasNozzleMaker>().madeNozzleObj.GetComponent<TSGasNozzle>();
-                        curNozzleList.Add(s);
+                        TSGasNozzle nozzle = nozzleMaker.GetComponent<GasNozzleMaker>().madeNozzleObj.GetComponent<TSGasNozzle>();
+                        curNozzleList.Add(nozzle);
                     }
 
                     FindObjectOfType<GasFuelCap>().FindNozzle();
-                    foreach (TSGasNozzle s in curNozzleList)
+                    foreach (TSGasNozzle nozzle in curNozzleList)
                     {
-                        Debug.Log("name:" + s.name);
-                        SpriteActivator.SetActiveTS(s.gameObject, true);
-                        s.FindFuelCap();
-                        s.Appear();
+                        Debug.Log("name:" + nozzle.name);
+                        SpriteActivator.SetActiveTS(nozzle.gameObject, true);
+                        nozzle.FindFuelCap();
+                        nozzle.Appear();
                     }
                 }
 
@@ -218,13 +218,13 @@ public class GasStateManager : MonoBehaviour
             case SceneState.REFILL:
                 if (mUpdateCount == 1)
                 {
-                    foreach (TSGasNozzle s in curNozzleList)
+                    foreach (TSGasNozzle nozzle in curNozzleList)
                     {
-                        if (s != curNozzle)
+                        if (nozzle != curNozzle)
                         {
-                            s.Disappear();
+                            nozzle.Disappear();
                         }
-                        SpriteActivator.SetActiveTS(s.gameObject, false);
+                        SpriteActivator.SetActiveTS(nozzle.gameObject, false);
                     }
                     curVehicle.OnRefill();
                     AudioManager.Instance.PlaySE("GasStation/meter_up");
@@ -300,9 +300,9 @@ public class GasStateManager : MonoBehaviour
                     }
 
                     Destroy(curVehicle.gameObject);
-                    foreach (GameObject tmp in curNozzleMakerList)
+                    foreach (GameObject nozzleMaker in curNozzleMakerList)
                     {
-                        Destroy(tmp);
+                        Destroy(nozzleMaker);
                     }
 
                     //逆に難しく
@@ -353,21 +353,21 @@ public class GasStateManager : MonoBehaviour
 
     private void MakeCustomer()
     {
-        GasCustomer surpriseCache;
+        GasCustomer customer;
         // The surprise chance grows by 0.1 with each normal customer and drops back to 0 after a
         // surprise, so at most ten normals pass in a row. The debug flag forces one surprise.
         if (UnityEngine.Random.value < surpriseRate || surpriseDebug)
         {
             surpriseDebug = false;
             //surprise
-            surpriseCache = surpriseCustomerArray[UnityEngine.Random.Range(0, surpriseCustomerArray.Length)];
-            GameObject vObj = Instantiate(surpriseCache.vehicle.gameObject);
-            curVehicle = vObj.GetComponent<GasVehicleBehaviour>();
-            Debug.Log(surpriseCache.vehicle.gameObject.name);
+            customer = surpriseCustomerArray[UnityEngine.Random.Range(0, surpriseCustomerArray.Length)];
+            GameObject vehicleObj = Instantiate(customer.vehicle.gameObject);
+            curVehicle = vehicleObj.GetComponent<GasVehicleBehaviour>();
+            Debug.Log(customer.vehicle.gameObject.name);
             isSuprise = true;
             surpriseRate = 0f;
 
-            if (surpriseCache.vehicle.gameObject.name.IndexOf("UFO") >= 0)
+            if (customer.vehicle.gameObject.name.IndexOf("UFO") >= 0)
             {
                 darkAlpha.EaseAlpha(50f);
             }
@@ -377,21 +377,21 @@ public class GasStateManager : MonoBehaviour
             // Normal customers are taken in order and wrap around; with 4 entries the indices run
             // 0,1,2,3,0.
             curCustomerIndex = (curCustomerIndex + 1) % customerArray.Length;
-            surpriseCache = customerArray[curCustomerIndex];
-            GameObject vObj = Instantiate(surpriseCache.vehicle.gameObject);
-            curVehicle = vObj.GetComponent<GasVehicleBehaviour>();
+            customer = customerArray[curCustomerIndex];
+            GameObject vehicleObj = Instantiate(customer.vehicle.gameObject);
+            curVehicle = vehicleObj.GetComponent<GasVehicleBehaviour>();
             isSuprise = false;
             surpriseRate += 0.1f;
         }
         // An empty colors array keeps the prefab's bodyColor.
-        if (surpriseCache.colors.Length > 0)
+        if (customer.colors.Length > 0)
         {
-            Color color = surpriseCache.colors[Random.Range(0, surpriseCache.colors.Length)];
+            Color color = customer.colors[Random.Range(0, customer.colors.Length)];
 
             curVehicle.bodyColor = color;
         }
 
-        GasGroup correctGroup = surpriseCache.gasGroup;
+        GasGroup correctGroup = customer.gasGroup;
 
         //必ず発動
         if (derivedCount > 0)
@@ -444,13 +444,13 @@ public class GasStateManager : MonoBehaviour
 
         // The correct nozzle is moved to index 0, 1 or 2. Each group array needs at least three
         // entries for the loop below.
-        int randCache = UnityEngine.Random.Range(0, nozzleObjList.Count());
-        TSGasNozzle correctNozzleObj = nozzleObjList[randCache];
+        int correctIndex = UnityEngine.Random.Range(0, nozzleObjList.Count());
+        TSGasNozzle correctNozzleObj = nozzleObjList[correctIndex];
         curGasType = correctNozzleObj.gType;
 
-        nozzleObjList.RemoveAt(randCache);//取り除く
-        int randCache2 = UnityEngine.Random.Range(0, 3);
-        nozzleObjList.Insert(randCache2, correctNozzleObj);//指定したインデックスに挿入する
+        nozzleObjList.RemoveAt(correctIndex);//取り除く
+        int insertIndex = UnityEngine.Random.Range(0, 3);
+        nozzleObjList.Insert(insertIndex, correctNozzleObj);//指定したインデックスに挿入する
 
         curNozzleMakerList = new List<GameObject>();
         curNozzleList = new List<TSGasNozzle>();

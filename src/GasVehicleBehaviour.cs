@@ -62,7 +62,7 @@ public class GasVehicleBehaviour : TSBehaviour
     /// </summary>
     protected virtual void Setting()
     {
-        GameObject fukidashi = (GameObject)Instantiate(fukiPrefab, fukiTgt.position, Quaternion.identity);
+        GameObject fukidashi = Instantiate(fukiPrefab, fukiTgt.position, Quaternion.identity);
         fukidashi.transform.localScale = Vector3.zero;
         fukidashi.transform.parent = fukiTgt;
 
@@ -136,11 +136,11 @@ public class GasVehicleBehaviour : TSBehaviour
     public virtual void SetOrder(GasType type)
     {
         gType = type;
-        string name = gType.ToString();
+        string orderName = gType.ToString();
         orderSelector.InactiveAll();
-        orderSelector.SelectObjectByName(name);
+        orderSelector.SelectObjectByName(orderName);
 
-        Debug.Log("SetOrder:" + name);
+        Debug.Log("SetOrder:" + orderName);
 
     }
 
@@ -169,10 +169,10 @@ public class GasVehicleBehaviour : TSBehaviour
     }
 
 
-    public virtual void ShowResult(bool b)
+    public virtual void ShowResult(bool isCorrect)
     {
 
-        if (b)
+        if (isCorrect)
         {
             driver.SelectObjectByName("OK");
             // -1 marks a correct exit; MoveOutSE plays the normal engine sound for it.
@@ -230,7 +230,7 @@ public class GasVehicleBehaviour : TSBehaviour
 
     public virtual void Explosion()
     {
-        GameObject bomb = (GameObject)Instantiate(sm.bombPrefab, transform.position, Quaternion.identity);
+        GameObject bomb = Instantiate(sm.bombPrefab, transform.position, Quaternion.identity);
         bomb.transform.localScale = Vector3.one * 6f;
         AudioManager.Instance.PlaySE(sm.bombSE);
 

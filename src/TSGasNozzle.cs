@@ -18,10 +18,10 @@ public class TSGasNozzle : TSBehaviour
     public Transform gasHole;
 
     //Rotation
-    TSRotationSnap TSrs;
+    TSRotationSnap rotSnap;
 
     //Position
-    TSPositionSnap TSps;
+    TSPositionSnap posSnap;
 
     [SerializeField]
     private float refillRotation = 120;
@@ -38,12 +38,12 @@ public class TSGasNozzle : TSBehaviour
         // Resting spot: the nozzle keeps its own x and takes the y of tgtRelax.
         relaxPos = new Vector3(transform.position.x, sm.tgtRelax.position.y, transform.position.z);
         nozzleTop = transform.Find("nozzleTop");
-        TSrs = GetComponent<TSRotationSnap>();
-        TSps = GetComponent<TSPositionSnap>();
+        rotSnap = GetComponent<TSRotationSnap>();
+        posSnap = GetComponent<TSPositionSnap>();
 
-        TSrs.SetTgtRotation(0);
+        rotSnap.SetTgtRotation(0);
 
-        TSps.defPos = TSps.tgtPos = transform.position;
+        posSnap.defPos = posSnap.tgtPos = transform.position;
 
 
     }
@@ -54,7 +54,7 @@ public class TSGasNozzle : TSBehaviour
 
         if (sm.state == GasStateManager.SceneState.SELECT)
         {
-            TSrs.SetTgtRotation(refillRotation);
+            rotSnap.SetTgtRotation(refillRotation);
 
         }
 
@@ -73,7 +73,7 @@ public class TSGasNozzle : TSBehaviour
 
 
 
-            TSps.tgtPos = (Vector2)gasHole.position - offset;
+            posSnap.tgtPos = (Vector2)gasHole.position - offset;
 
             sm.BeginRefilling(this);
             ghr.isRefilling = true;
@@ -93,19 +93,19 @@ public class TSGasNozzle : TSBehaviour
     public void ReturnDefPos()
     {
         //force
-        TSrs.SetTgtRotation(0);
+        rotSnap.SetTgtRotation(0);
         // Pushes the nozzle downward as it returns, along with resetting its rotation.
         GetComponent<Rigidbody2D>().AddForce(Vector2.up * -3000);
 
     }
     public void Appear()
     {
-        TSps.tgtPos = relaxPos;
+        posSnap.tgtPos = relaxPos;
 
     }
     public void Disappear()
     {
-        TSps.tgtPos = TSps.defPos;
+        posSnap.tgtPos = posSnap.defPos;
     }
 
     //Refillが終了した場合
