@@ -31,11 +31,11 @@ public class JanitorBirdGenerator : MonoBehaviour {
         // -6, so about 600 frames pass before spawning can happen again.
         if (genRate > UnityEngine.Random.value)
         {
-            GameObject gObj = Instantiate(items[UnityEngine.Random.Range(0, items.Length)]);
-            gObj.transform.position = genPoints[UnityEngine.Random.Range(0, genPoints.Length)];
-            if (gObj.GetComponent<ParallaxMove>())
+            GameObject item = Instantiate(items[UnityEngine.Random.Range(0, items.Length)]);
+            item.transform.position = genPoints[UnityEngine.Random.Range(0, genPoints.Length)];
+            if (item.GetComponent<ParallaxMove>())
             {
-                gObj.GetComponent<ParallaxMove>().moveTgt = moveTgt;
+                item.GetComponent<ParallaxMove>().moveTgt = moveTgt;
             }
             genRate = -6;
 

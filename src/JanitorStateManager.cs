@@ -80,28 +80,28 @@ public class JanitorStateManager : MonoBehaviour {
 				// Rooms are reused in a cycle; with 4 rooms, index 5 uses rooms[1].
 				curRoom = rooms [curRoomIndex % rooms.Length];
 
-				var cvTmp = GameObject.Instantiate (canvasPrefab)as GameObject;
-				cvTmp.transform.parent = curRoom.transform.Find ("window_flame");
-				cvTmp.transform.localPosition = Vector3.zero;
-				this.curCanvas = cvTmp.GetComponent<PaintCanvas> ();
+				var canvasObj = GameObject.Instantiate (canvasPrefab);
+				canvasObj.transform.parent = curRoom.transform.Find ("window_flame");
+				canvasObj.transform.localPosition = Vector3.zero;
+				this.curCanvas = canvasObj.GetComponent<PaintCanvas> ();
 
 				// 出現物をランダムで作る
 				debugInsideChara = false;
 				// Because debugInsideChara is cleared just above, the inspector flag never forces
 				// a surprise.
 				if( UnityEngine.Random.value < insideCharaRate || debugInsideChara ){
-					var iobj = GameObject.Instantiate( insideCharaArray[Random.Range(0,insideCharaArray.Length)] ) as GameObject;
-					iobj.transform.parent = curRoom.transform.Find ("window_flame");
-					iobj.transform.localPosition = Vector3.zero;
-					curRoom.GetComponent<JanitorRoom> ().insideObject = iobj;
+					var insideObj = GameObject.Instantiate( insideCharaArray[Random.Range(0,insideCharaArray.Length)] );
+					insideObj.transform.parent = curRoom.transform.Find ("window_flame");
+					insideObj.transform.localPosition = Vector3.zero;
+					curRoom.GetComponent<JanitorRoom> ().insideObject = insideObj;
 					insideCharaRate = 0;
 					isInsideChara = true;
 				}
 				else{
-					var iobj = GameObject.Instantiate( normalRooms[Random.Range(0,normalRooms.Length)] ) as GameObject;
-					iobj.transform.parent = curRoom.transform.Find ("window_flame");
-					iobj.transform.localPosition = Vector3.zero;
-					curRoom.GetComponent<JanitorRoom> ().insideObject = iobj;
+					var insideObj = GameObject.Instantiate( normalRooms[Random.Range(0,normalRooms.Length)] );
+					insideObj.transform.parent = curRoom.transform.Find ("window_flame");
+					insideObj.transform.localPosition = Vector3.zero;
+					curRoom.GetComponent<JanitorRoom> ().insideObject = insideObj;
 					isInsideChara = false;
 					insideCharaRate += 0.1f;
 				}

@@ -96,14 +96,14 @@ public class JanitorWiper : MonoBehaviour {
 		SingletonMonoBehaviour<AudioManager>.Instance.StopManageSE ( handle );
 	}
 
-	public void Activate(bool b){
+	public void Activate(bool active){
 		if( wipeSprite )
-			this.wipeSprite.enabled = b;
+			this.wipeSprite.enabled = active;
 
-		if( !b )
+		if( !active )
 			SingletonMonoBehaviour<AudioManager>.Instance.StopManageSE ( handle );
 		
-		this.isActive = b;
+		this.isActive = active;
 	}
 
 
@@ -114,24 +114,24 @@ public class JanitorWiper : MonoBehaviour {
 			// はたきの移動方向に合わせてちゃんと回す
 
 			var move = this.transform.position - this.prevObjPos;
-			var move_angle = Mathf.Atan2 (move.y, move.x);
+			var moveRadian = Mathf.Atan2 (move.y, move.x);
 			// Radians to degrees.
-			var radian = 180 / 3.14159265f * move_angle;
+			var moveDegree = 180 / Mathf.PI * moveRadian;
 
 			speed = move.sqrMagnitude;
 
 			// The +90 turns the wiper so its long side faces the movement direction.
-			float angle = radian - transform.rotation.eulerAngles.z + 90;
+			float angle = moveDegree - transform.rotation.eulerAngles.z + 90;
 			// Wraps to -180..180 so torque takes the shorter turn.
 			while (angle > 180)
 				angle -= 360;
 			while (angle < -180)
 				angle += 360;
 			// Torque only grows with speed; at a squared move of 0.05 per step or more it is full.
-			float s = Mathf.Clamp01 (speed * 20);
+			float speedRate = Mathf.Clamp01 (speed * 20);
 
 			if ( GetComponent<Rigidbody2D> () ) {
-				GetComponent<Rigidbody2D> ().AddTorque (angle * GetComponent<Rigidbody2D> ().mass * s);
+				GetComponent<Rigidbody2D> ().AddTorque (angle * GetComponent<Rigidbody2D> ().mass * speedRate);
 			}
 
 			this.prevObjPos = transform.position;
