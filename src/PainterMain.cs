@@ -235,11 +235,11 @@ public class PainterMain : MonoBehaviour
             case SceneState.ROCKET:
                 ActivateControllers(false);
                 shape.ChangePose(3);
-                GameObject rok = Instantiate(rocketPrefab);
+                GameObject rocket = Instantiate(rocketPrefab);
                 // The rocket is removed after 3s, the same time the ROCKET state waits before
                 // CHANGE.
-                Destroy(rok, 3);
-                rok.GetComponent<EaserMove>().EaseMove();
+                Destroy(rocket, 3);
+                rocket.GetComponent<EaserMove>().EaseMove();
                 easelLine.SetActive(false);
                 curPartsGroup.gameObject.SetActive(false);
                 SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(surpriseNA);
