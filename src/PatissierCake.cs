@@ -73,15 +73,15 @@ public class PatissierCake : TSBehaviour
 	{
 		PatissierToppingItem toppItem = null;
 		Vector3 scale = Vector3.one;
-		Transform tgtT = null;
-		toppItem = Instantiate(main.curToppingItem, pos, Quaternion.identity) as PatissierToppingItem;
-		// Keeps only the last child, so the prefab must have at least one child or tgtT stays
+		Transform lastChild = null;
+		toppItem = Instantiate(main.curToppingItem, pos, Quaternion.identity);
+		// Keeps only the last child, so the prefab must have at least one child or lastChild stays
 		// null.
-		foreach(Transform t in toppItem.transform)
+		foreach(Transform child in toppItem.transform)
 		{
-			tgtT = t;
+			lastChild = child;
 		}
-		float topPosY = tgtT.transform.position.y;
+		float topPosY = lastChild.transform.position.y;
 		// Scale shrinks as the last child's world Y rises: with the defaults, a child at y = -2.3
 		// gives 1.0 and one at y = 2.7 gives 0.4; above about 6.0 the factor turns negative.
 		scale *= 1f-topSizeReduceCoef*(topPosY-topToppingMinPosY);

@@ -112,7 +112,7 @@ public class PatissierMain : MonoBehaviour
 
 	void Setting()
 	{
-		curCake = Instantiate(cakePrefabs[0], Vector3.zero, Quaternion.identity) as PatissierCake;
+		curCake = Instantiate(cakePrefabs[0], Vector3.zero, Quaternion.identity);
 	}
 
 	void ClearObjectAndReset()
@@ -123,7 +123,7 @@ public class PatissierMain : MonoBehaviour
 		totalPrice = 0;
 		finishBtn.Reset();
 		shape.Reset();
-		curCake = Instantiate(cakePrefabs.GetRandomOne(), Vector3.zero, Quaternion.identity) as PatissierCake;
+		curCake = Instantiate(cakePrefabs.GetRandomOne(), Vector3.zero, Quaternion.identity);
 	}
 
 	public void ChangeState(SceneState tgtState)
@@ -206,9 +206,9 @@ public class PatissierMain : MonoBehaviour
 		// Keeps at most 200 toppings, destroying the oldest first; its price stays in the total.
 		if(curToppedItemList.Count > ADDITEM_MAX_COUNT)
 		{
-			GameObject newGo = curToppedItemList[0].gameObject;
+			GameObject oldest = curToppedItemList[0].gameObject;
 			curToppedItemList.RemoveAt(0);
-			Destroy(newGo);
+			Destroy(oldest);
 		}
 	}
 }
