@@ -65,8 +65,7 @@ public class PilotBuildsBehaviour : MonoBehaviour {
 		var tgtColor = this.nearColor * prog + this.farColor * ( 1 - prog );
 
 		// Fades in over the first fifth of the approach.
-		var a = Mathf.Clamp01 (prog *5);
-		tgtColor.a = a;
+		tgtColor.a = Mathf.Clamp01 (prog *5);
 		foreach (var item in GetComponentsInChildren<SpriteRenderer>()) {
 			item.color = tgtColor;
 		}

@@ -100,7 +100,7 @@ public class PilotCloudMove : MonoBehaviour {
 			return;
 		}
 
-		var angle = Random.Range(0f,6.2831855f);
+		var angle = Random.Range(0f,Mathf.PI * 2f);
 		var distance = Random.Range(minEmitDis,maxEmitDis);
 
 		// Spawns on an ellipse half as tall as it is wide, 2 to 12 units out.

@@ -15,7 +15,7 @@ public class PilotEnvBehaviour : MonoBehaviour {
 	
 	void Update () {
 		// Drifts sideways each frame against the steering direction, scaled by rate.
-		var w = transform.localPosition.x - psm.dirCenter.x * rate;
-		transform.localPosition = new Vector3 (w, defaultHeight - psm.planeHeight, 0);
+		var x = transform.localPosition.x - psm.dirCenter.x * rate;
+		transform.localPosition = new Vector3 (x, defaultHeight - psm.planeHeight, 0);
 	}
 }

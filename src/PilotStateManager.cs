@@ -118,20 +118,20 @@ public class PilotStateManager : MonoBehaviour {
         Debug.Log("acc:" + Input.acceleration);
         Vector3 acc = Input.acceleration;
 
-        float yoyo = 0f;
+        float tiltY = 0f;
 
         // Tilt is collapsed to -1, 0 or 1 on the vertical axis, so vertical steering has no
         // gradation; only the x tilt is analog.
         if (acc.y > -0.5f && acc.z < 0f)
         {
-            yoyo = -1f;
+            tiltY = -1f;
         }
         else if (acc.z > 0f)
         {
-            yoyo = 1f;
+            tiltY = 1f;
         }
 
-        centerTgt = new Vector3(acc.x, yoyo, 0f) * inputFactor;
+        centerTgt = new Vector3(acc.x, tiltY, 0f) * inputFactor;
 
         // add handle 
 
@@ -292,11 +292,11 @@ public class PilotStateManager : MonoBehaviour {
         if(Random.value > 0.9f)
         {
             buildsIndex = (buildsIndex + 1) % buildsArray.Length;
-            build = Instantiate(buildsArray[buildsIndex]) as GameObject;
+            build = Instantiate(buildsArray[buildsIndex]);
         }
         else
         {
-            build = Instantiate(baseBuild) as GameObject;
+            build = Instantiate(baseBuild);
         }
 		
 		build.transform.parent = env;
