@@ -60,7 +60,7 @@ public class PoliceMain : MonoBehaviour {
     public SceneState state { get { return _state; }}
 
     /// <summary>
-    /// Never assigned or read in the shown code.
+    /// Never assigned or read.
     /// </summary>
     LastTapArea lastTapArea;
 
@@ -167,8 +167,8 @@ public class PoliceMain : MonoBehaviour {
             }
             case SceneState.CHASE: {
                 CalBgSpeed();
-                foreach (PoliceBGObj po in bgObjList) {
-                    po.Move(bgSpeed);
+                foreach (PoliceBGObj bgObj in bgObjList) {
+                    bgObj.Move(bgSpeed);
                 }
                 // The chase has a fixed 10 second limit; reaching it without a catch fails the
                 // round.
@@ -261,8 +261,8 @@ public class PoliceMain : MonoBehaviour {
         curTheif = null;
     }
     private void ClearBGObj() {
-        foreach (PoliceBGObj po in bgObjList) {
-            Destroy(po.gameObject);
+        foreach (PoliceBGObj bgObj in bgObjList) {
+            Destroy(bgObj.gameObject);
         }
         bgObjList.Clear();
     }
@@ -377,7 +377,7 @@ public class PoliceMain : MonoBehaviour {
         
     }
     public void SetUpTheif(PoliceTheif theif, Vector3 pos, Quaternion rot) {
-        curTheif = Instantiate(theif, pos, rot) as PoliceTheif;
+        curTheif = Instantiate(theif, pos, rot);
         // Sets scale before parenting, so the scale given is relative to the world; the parent's
         // scale can change the final local value.
         curTheif.transform.localScale = Vector2.one * PoliceTheif.INITIAL_THEIF_SCALE;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PoliceShape : TSBehaviour {
     /// <summary>
-    /// Not used in the shown code.
+    /// Not used.
     /// </summary>
     private const float ONE_TOUCH_FASTRUN_ANIM_SECONDS = 0.1f; // ボルテージ増加中のfastRun再生秒数
 

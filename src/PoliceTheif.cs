@@ -61,12 +61,12 @@ public class PoliceTheif : MonoBehaviour {
         bool isStateFastRun = (curState.nameHash == Animator.StringToHash ("Base Layer.FastRun"));
         // Unlike the shape, the thief leaves fast run as soon as voltage drops to 3 or below, not
         // only at zero.
-        bool fr = main.FastRunFlag();
+        bool isFastRun = main.FastRunFlag();
 
-        if (isStateRun && fr) {
+        if (isStateRun && isFastRun) {
             FastRunAnim();
         }
-        if (isStateFastRun && !fr) {
+        if (isStateFastRun && !isFastRun) {
             RunAnim();
         }
     }
