@@ -48,7 +48,7 @@ public class RacerItemGenerator : MonoBehaviour {
 			if (curGenRate > Random.value)
 			{
 				// Spawn points are world positions, not offsets from this object.
-				GameObject generated = Instantiate(items[Random.Range(0,items.Length)]) as GameObject;
+				GameObject generated = Instantiate(items[Random.Range(0,items.Length)]);
 				generated.transform.position = genPoints[Random.Range(0,genPoints.Length)];
 				RacerMachineBehaviour machine = generated.GetComponent<RacerMachineBehaviour>();
 				if (machine)

@@ -77,14 +77,14 @@ public class RacerMachineBehaviour : MonoBehaviour {
 			}
 		}
 
-        // Per-frame movement since last frame; b drives the up or down tilt sprite.
-        float a = transform.position.x - prevPos.x;
-        float b = transform.position.y - prevPos.y;
+        // Per-frame movement since last frame; dy drives the up or down tilt sprite.
+        float dx = transform.position.x - prevPos.x;
+        float dy = transform.position.y - prevPos.y;
 
         if (sm.state != RacerStateManager.SceneState.NEXT)
         {
             // Tires spin from the race speed plus own sideways motion, times 100 degrees per unit.
-            Vector3 rotate = Vector3.back * (a * 100f + sm.raceSpeed * 100f);
+            Vector3 rotate = Vector3.back * (dx * 100f + sm.raceSpeed * 100f);
             for (int i = 0; i < tires.Length; i++)
             {
                 tires[i].transform.rotation = Quaternion.Euler(tires[i].transform.rotation.eulerAngles + rotate);
@@ -105,7 +105,7 @@ public class RacerMachineBehaviour : MonoBehaviour {
                     // A vertical move over 0.3 units in one frame counts as a lane change: the
                     // tilt sprite is shown and held at least 10 frames, and the brake sound plays
                     // only if the hold had expired.
-                    if (b > 0.3f)
+                    if (dy > 0.3f)
                     {
                         machineSR.sprite = upSprite;
                         if (spriteChangeInterval == 0)
@@ -115,7 +115,7 @@ public class RacerMachineBehaviour : MonoBehaviour {
                         spriteChangeInterval = 10;
                         TireActivate(false);
                     }
-                    else if (b < -0.3f)
+                    else if (dy < -0.3f)
                     {
                         machineSR.sprite = downSprite;
                         if (spriteChangeInterval == 0)

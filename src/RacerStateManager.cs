@@ -46,7 +46,7 @@ public class RacerStateManager : MonoBehaviour {
 	[SerializeField]
 	RacerItemGenerator jumpGen;
 
-	RacerStartElement[] startElement;
+	RacerStartElement[] startElements;
 
 	RacerGoalElement[] goalElements;
 
@@ -72,16 +72,16 @@ public class RacerStateManager : MonoBehaviour {
 
 		dragArea.enabled = false;
 
-		startElement = FindObjectsOfType<RacerStartElement>();
+		startElements = FindObjectsOfType<RacerStartElement>();
 		goalElements = FindObjectsOfType<RacerGoalElement>();
 
 		curSpeedMax = raceSpeedMax;
 
         SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("BGM_work", false);
 
-        AudioHandle h = null;
-        h = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE("Racer/racingcar_engine_loop",h,AudioPlayOption.Loop);
-        SingletonMonoBehaviour<AudioManager>.Instance.SetVolumeSE(h,0.3f);
+        AudioHandle engineHandle = null;
+        engineHandle = SingletonMonoBehaviour<AudioManager>.Instance.PlayManageSE("Racer/racingcar_engine_loop",engineHandle,AudioPlayOption.Loop);
+        SingletonMonoBehaviour<AudioManager>.Instance.SetVolumeSE(engineHandle,0.3f);
     }
 
 	// Update is called once per frame
@@ -194,11 +194,11 @@ public class RacerStateManager : MonoBehaviour {
 				{
 					// The next race begins one interval further left; spawned rivals are placed
 					// against that shift.
-					Vector3 tgt = Vector3.left * intervalLength;
-					Vector3 tgtPos = raceMoveTgt.position + tgt;
+					Vector3 shift = Vector3.left * intervalLength;
+					Vector3 tgtPos = raceMoveTgt.position + shift;
 					raceMoveTgt.GetComponent<EaserMove>().EaseMove(tgtPos);
 
-					foreach (RacerStartElement start in startElement)
+					foreach (RacerStartElement start in startElements)
 					{
 						start.Setting();
 					}
@@ -216,8 +216,8 @@ public class RacerStateManager : MonoBehaviour {
 
 					ListExtension.ShuffleList(rndList);
 
-					rival0 = Instantiate(rivalMachines[rndList[0]],rivalTgtTop.position - tgt,Quaternion.identity) as GameObject;
-					rival1 = Instantiate(rivalMachines[rndList[1]],rivalTgtBottom.position - tgt,Quaternion.identity) as GameObject;
+					rival0 = Instantiate(rivalMachines[rndList[0]],rivalTgtTop.position - shift,Quaternion.identity);
+					rival1 = Instantiate(rivalMachines[rndList[1]],rivalTgtBottom.position - shift,Quaternion.identity);
 
 					rival0.GetComponent<ParallaxMove>().enabled = true;
 					rival1.GetComponent<ParallaxMove>().enabled = true;
@@ -256,7 +256,7 @@ public class RacerStateManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Empty method with no callers shown.
+	/// Empty; nothing calls it.
 	/// </summary>
 	void MakeRivalMachine()
 	{

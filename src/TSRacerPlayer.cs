@@ -171,37 +171,37 @@ public class TSRacerPlayer : TSBehaviour
 		}
 		curPlayerType = nextType;
 		// Each string must match a sequence name on the SequencialObjectController.
-		string obj = string.Empty;
+		string sequence = string.Empty;
 		switch (curPlayerType)
 		{
 			case PlayerType.NORMAL:
-				obj = "NORMAL";
+				sequence = "NORMAL";
 				sm.curSpeedMax = sm.raceSpeedMax * 1f;
 				break;
 			case PlayerType.RUN:
-				obj = "RUN";
+				sequence = "RUN";
 				sm.curSpeedMax = sm.raceSpeedMax * 0.5f;
 				break;
 			case PlayerType.BICYCLE:
-				obj = "BICYCLE";
+				sequence = "BICYCLE";
 				sm.curSpeedMax = sm.raceSpeedMax * 0.7f;
 				break;
 			case PlayerType.ROCKET:
-				obj = "ROCKET";
+				sequence = "ROCKET";
 				sm.curSpeedMax = sm.raceSpeedMax * 2f;
 				break;
 			case PlayerType.SHINKANSEN:
-				obj = "SHINKANSEN";
+				sequence = "SHINKANSEN";
 				sm.curSpeedMax = sm.raceSpeedMax * 1.5f;
 				break;
 			default:
-				obj = "NORMAL";
+				sequence = "NORMAL";
 				break;
 		}
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("_Common/explosion",false);
         // A crash also cuts current speed by 20 percent, separately from the new cap.
         ChangeSpeed(0.8f);
-		soc.PlaySequence(obj);
+		soc.PlaySequence(sequence);
 	}
 
 	public void ParallaxActivate(bool b)
