@@ -53,7 +53,7 @@ public class CookResultText : MonoBehaviour {
         // Snaps back to the start before easing up 1 unit, so every result rises the same
         // distance.
         transform.position = defPos;
-        em.EaseMove(defPos + Vector3.up * 1.0f);
+        em.EaseMove(defPos + Vector3.up);
         isSuccess = success;
 
     }
