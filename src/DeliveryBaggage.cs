@@ -32,7 +32,7 @@ public class DeliveryBaggage : MonoBehaviour, IDeliveryFailAnimation
 	void InstantiatePhysicalBaggage()
 	{
 		sp.enabled = false;
-		physicalBaggageInstance = Instantiate(physicalBaggagePrefab, transform.position, Quaternion.identity) as Rigidbody2D;
+		physicalBaggageInstance = Instantiate(physicalBaggagePrefab, transform.position, Quaternion.identity);
 		// Copies the delivery root's scale so the thrown copy matches the visible size.
 		physicalBaggageInstance.transform.localScale = FindObjectOfType<DeliveryObjectRoot>().transform.localScale;
 		Vector2 force;

@@ -208,10 +208,10 @@ public class DeliveryMain : MonoBehaviour {
 		// 40, the first lands at 17 to 25.
 		while (curXPos < curDistance) {
 			// 初期化時に種類増えていたらオブジェクトのインデックスをわたさないように
-			int targetObj = UnityEngine.Random.Range(0, level);
-			while (targetObj >= obstaclePrefabs.Count) targetObj = UnityEngine.Random.Range(0, level);
+			int obstacleIndex = UnityEngine.Random.Range(0, level);
+			while (obstacleIndex >= obstaclePrefabs.Count) obstacleIndex = UnityEngine.Random.Range(0, level);
 
-			GameObject newObject = (GameObject)Instantiate(obstaclePrefabs[targetObj]);
+			GameObject newObject = Instantiate(obstaclePrefabs[obstacleIndex]);
 
 			float interval = UnityEngine.Random.Range(OBSTACLE_RANDOM_XPOS_INTERVAL_MIN, OBSTACLE_RANDOM_XPOS_INTERVAL_MAX);
 			curXPos += interval;
@@ -231,7 +231,7 @@ public class DeliveryMain : MonoBehaviour {
 		curXPos += goalInterval;
 
 
-		GameObject goal = (GameObject)Instantiate(goalPrefabs.GetRandomOne());
+		GameObject goal = Instantiate(goalPrefabs.GetRandomOne());
 		goal.transform.parent = obsRoot;
 		goal.transform.localPosition = new Vector2(curXPos, goal.transform.localPosition.y);
 
@@ -254,7 +254,7 @@ public class DeliveryMain : MonoBehaviour {
 			float poy = 0f;
 
 
-			GameObject newObject = (GameObject)Instantiate(bgObjPrefabs.GetRandomOne());
+			GameObject newObject = Instantiate(bgObjPrefabs.GetRandomOne());
 
 			newObject.transform.parent = bgObjRoot;
 			newObject.transform.localPosition = new Vector2(pox, poy);

@@ -79,8 +79,7 @@ public class DeliveryShape : MonoBehaviour, IDeliveryFailAnimation
     }
     public void Reset()
     {
-        Vector3 localPos = new Vector3(INITIAL_LOCAL_POSX, defLocalPos.y, defLocalPos.z);
-        transform.localPosition = localPos;
+        transform.localPosition = new Vector3(INITIAL_LOCAL_POSX, defLocalPos.y, defLocalPos.z);
         
         eMoveLocal.EaseMove(defLocalPos);
 
