@@ -96,7 +96,7 @@ public class DoctorMain : MonoBehaviour
 		prevPatient = curPatient;
 
 Debug.Log("Setup2");
-		curPatient = Instantiate(curPatient) as DoctorPatientBehaviour;
+		curPatient = Instantiate(curPatient);
 		curPatient.transform.parent = patientRoot;
 		curPatient.transform.localPosition = Vector2.zero;
 
@@ -107,7 +107,7 @@ Debug.Log("Setup2");
 			DoctorVirusBehaviour virus;
 			Vector2 virusPos = SelectedVirusRandomPos();
 
-			virus = Instantiate(curPatient.virusPrefab) as DoctorVirusBehaviour;
+			virus = Instantiate(curPatient.virusPrefab);
 			virus.transform.parent = curPatient.transform;
 			virus.transform.localPosition = virusPos;
 			curVirusList.Add(virus);
@@ -135,10 +135,10 @@ Debug.Log("Setup2");
 			availableVirusPosList = availableVirusPosList.Where(
 				vec => Physics2D.RaycastAll(vec + (Vector2)curPatient.transform.position, Vector2.zero).
 					Where(
-						obj => {
+						hit => {
 							// Only this patient's colliders count; the previous patient is destroyed at the
 							// end of this frame and still answers.
-							return obj.collider.gameObject.GetComponentInParent<DoctorPatientBehaviour>() == curPatient;
+							return hit.collider.gameObject.GetComponentInParent<DoctorPatientBehaviour>() == curPatient;
 						}
 					).Count() > 0
 			).ToList();
@@ -146,10 +146,8 @@ Debug.Log("Setup2");
 			// D.今あるウイルスの位置と近いときは洗い落とす
 			if (curVirusList.Count > 0)
 			{
-				foreach (var c in curVirusList)
+				foreach (var virus in curVirusList)
 				{
-					// A local copy for the lambda, as each Where pass filters against one virus.
-					DoctorVirusBehaviour virus = c;
 					availableVirusPosList = availableVirusPosList.Where(vec => Vector2.Distance(vec, virus.transform.localPosition) > betweenVirusDistanceMin).ToList();
 				}
 			}

@@ -82,8 +82,8 @@ public class DoctorShape : TSBehaviour
 		Vector2 shapePos = transform.position + Vector3.up * 2.8f;
 		Vector2 imgPos = xrayImage.image.transform.position;
 		// Squared distance, so a threshold of 1 means a radius of 1 unit.
-		float distance = (shapePos - imgPos).sqrMagnitude;
-		if (distance < APPEAR_DISTANCE_THRESHOLD)
+		float sqrDistance = (shapePos - imgPos).sqrMagnitude;
+		if (sqrDistance < APPEAR_DISTANCE_THRESHOLD)
 		{
 			xrayImage.Activate(false);
 			PlayFindVoice();

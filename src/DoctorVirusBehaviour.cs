@@ -53,8 +53,8 @@ public class DoctorVirusBehaviour : MonoBehaviour
 	{
 		Vector2 virusPos = transform.position;
 		Vector2 imgPos = xrayImage.image.transform.position;
-		float distance = (virusPos - imgPos).sqrMagnitude;
-		if (distance < APPEAR_DISTANCE_THRESHOLD)
+		float sqrDistance = (virusPos - imgPos).sqrMagnitude;
+		if (sqrDistance < APPEAR_DISTANCE_THRESHOLD)
 		{
 			FindVirus();
 			xrayImage.Activate(false);
@@ -95,8 +95,7 @@ public class DoctorVirusBehaviour : MonoBehaviour
 		if(virusLife == 0)
 		{
 			main.curVirusList.Remove(this);
-			bool finishCheck = (main.curVirusList.Count == 0);
-			if(finishCheck)
+			if(main.curVirusList.Count == 0)
 			{
 				main.ChangeState(DoctorMain.SceneState.RESULT);
 			}

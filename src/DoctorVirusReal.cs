@@ -39,8 +39,7 @@ public class DoctorVirusReal : TSBehaviour
 
 	void GetDamage()
 	{
-		bool killCheck = virus.CommandWhichTouchingVirus();
-		if(killCheck)
+		if(virus.CommandWhichTouchingVirus())
 		{
 			soc.PlaySequence("damaged");
 		}

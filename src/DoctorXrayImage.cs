@@ -104,7 +104,6 @@ Debug.Log("activate:"+active);
 	}
 	bool IsCanTakeXray()
 	{
-		bool canleTakeXray = (main.state == DoctorMain.SceneState.SEARCH);
-		return canleTakeXray;
+		return main.state == DoctorMain.SceneState.SEARCH;
 	}
 }
