@@ -114,17 +114,17 @@ public class FarmerRainDrop : MonoBehaviour
     bool landedGroundFlag()
     {
         bool isLanded = false;
-        float landedZpos = gameObject.transform.position.y;
+        float landedYpos = gameObject.transform.position.y;
         // Ground heights for rows 0, 1 and 2 are -0.9, -2.9 and -4.9.
-        if (landedZpos < -0.9 && landFloor == 0)
+        if (landedYpos < -0.9 && landFloor == 0)
         {
             isLanded = true;
         }
-        if (landedZpos < -2.9 && landFloor == 1)
+        if (landedYpos < -2.9 && landFloor == 1)
         {
             isLanded = true;
         }
-        if (landedZpos < -4.9 && landFloor == 2)
+        if (landedYpos < -4.9 && landFloor == 2)
         {
             isLanded = true;
         }

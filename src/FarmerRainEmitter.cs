@@ -11,28 +11,28 @@ public class FarmerRainEmitter : MonoBehaviour
     public Vector2 emitRect;
     public bool isEmitting;
 
-    private float updateCount;
+    private float elapsedSeconds;
 
     void Start()
     {
-        updateCount = 0;
+        elapsedSeconds = 0;
     }
 
     void Update()
     {
         if (!isEmitting)
         {
-            updateCount = 0;
+            elapsedSeconds = 0;
             return;
         }
 
-        updateCount += Time.deltaTime;
+        elapsedSeconds += Time.deltaTime;
         // For example, emitRate 4 gives one drop about every 0.25 seconds; an emitRate of zero
         // spawns nothing.
-        if (updateCount > 1 / emitRate)
+        if (elapsedSeconds > 1 / emitRate)
         {
             Vector3 pos = new Vector3((Random.value - 0.5f) * emitRect.x, (Random.value - 0.5f) * emitRect.y, 0);
-            GameObject particle = (GameObject)Instantiate(particleObj, transform.TransformPoint(pos), Quaternion.identity);
+            GameObject particle = Instantiate(particleObj, transform.TransformPoint(pos), Quaternion.identity);
             ParticleSystemRenderer psr = particle.GetComponent<ParticleSystemRenderer>();
             SpriteRenderer spr = particle.GetComponent<SpriteRenderer>();
             particle.transform.localScale = particleScale;
@@ -54,12 +54,12 @@ public class FarmerRainEmitter : MonoBehaviour
             // Splash particles use the drop sprite's sorting so they draw at the same depth.
             psr.sortingLayerName = spr.sortingLayerName;
             psr.sortingOrder = spr.sortingOrder;
-            updateCount = 0;
+            elapsedSeconds = 0;
         }
     }
 
-    public void EmitterActivate(bool b)
+    public void EmitterActivate(bool active)
     {
-        isEmitting = b;
+        isEmitting = active;
     }
 }
