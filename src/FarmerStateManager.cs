@@ -72,7 +72,7 @@ public class FarmerStateManager : MonoBehaviour
 				ChangeState(SceneState.SETTING);
 				break;
 			case SceneState.SETTING:
-                int mode = 0;
+                int surpriseFloor = 0;
 				string soilDeleteName = string.Empty;
 				Vector2 surprisePos = Vector2.zero;
 				// Resetting here every round means the inspector debug flag never forces a
@@ -98,8 +98,8 @@ public class FarmerStateManager : MonoBehaviour
 				}
                 if (isSurprise)
 				{
-                    mode = UnityEngine.Random.Range(0, 3);
-                    switch (mode)
+                    surpriseFloor = UnityEngine.Random.Range(0, 3);
+                    switch (surpriseFloor)
 					{
 						case 0:
 							soilDeleteName = soilUpperName;
@@ -111,33 +111,33 @@ public class FarmerStateManager : MonoBehaviour
 							soilDeleteName = soilUnderName;
 							break;
 					}
-					foreach (GameObject g in soilObjArray)
+					foreach (GameObject soil in soilObjArray)
 					{
-						if (g.name == soilDeleteName)
+						if (soil.name == soilDeleteName)
 						{
-							SpriteActivator.SetActiveSprite(g, false);
+							SpriteActivator.SetActiveSprite(soil, false);
 						}
 						else
 						{
-							SpriteActivator.SetActiveSprite(g, true);
+							SpriteActivator.SetActiveSprite(soil, true);
 						}
 					}
 					// The surprise uses the highest y of the hidden row; those soils are removed
 					// so no normal vegetable is planted there. This throws if no child has that
 					// name.
-					surprisePos.y = soilObjArray.Find((GameObject c) => { return c.name == soilDeleteName; }).transform.position.y;
-					while (soilObjArray.Find((GameObject c) => { return c.name == soilDeleteName; }) != null)
+					surprisePos.y = soilObjArray.Find((GameObject soil) => { return soil.name == soilDeleteName; }).transform.position.y;
+					while (soilObjArray.Find((GameObject soil) => { return soil.name == soilDeleteName; }) != null)
 					{
-						surprisePos.y = Mathf.Max(surprisePos.y, soilObjArray.Find((GameObject c) => { return c.name == soilDeleteName; }).transform.position.y);
-						soilObjArray.Remove(soilObjArray.Find((GameObject c) => { return c.name == soilDeleteName; }));
+						surprisePos.y = Mathf.Max(surprisePos.y, soilObjArray.Find((GameObject soil) => { return soil.name == soilDeleteName; }).transform.position.y);
+						soilObjArray.Remove(soilObjArray.Find((GameObject soil) => { return soil.name == soilDeleteName; }));
 					}
 
 				}
 				else
 				{
-					foreach (GameObject g in soilObjArray)
+					foreach (GameObject soil in soilObjArray)
 					{
-						SpriteActivator.SetActiveSprite(g, true);
+						SpriteActivator.SetActiveSprite(soil, true);
 					}
 				}
 
@@ -152,14 +152,14 @@ public class FarmerStateManager : MonoBehaviour
 					vegi.transform.parent = parObj.transform;
 					vegi.transform.position = surprisePos;
 					vegiScriptArray[vegiPrefabArray.Length - 1] = vegiPrefabArray[vegiPrefabArray.Length - 1].GetComponent<TSFarmerVegi>();
-					if (mode == 0)
+					if (surpriseFloor == 0)
 					{
 						// Sorting orders 10, 30 and 50 layer the upper, middle and under rows from
 						// back to front.
 						vegi.GetComponent<Renderer>().sortingOrder = 10;
 						vegiScriptArray[vegiPrefabArray.Length - 1].posFloor = 0;
 					}
-					else if (mode == 1)
+					else if (surpriseFloor == 1)
 					{
 						vegi.GetComponent<Renderer>().sortingOrder = 30;
 						vegiScriptArray[vegiPrefabArray.Length - 1].posFloor = 1;
@@ -178,14 +178,14 @@ public class FarmerStateManager : MonoBehaviour
 				for (int i = 0; i < soilObjArray.Count; i++)
 				{
 					vegiPrefabArray[i] = vegiPrefabKind[UnityEngine.Random.Range(0, vegiPrefabKind.Length)];
-					GameObject c = Instantiate(vegiPrefabArray[i]);
-					vegiScriptArray[i] = c.GetComponent<TSFarmerVegi>();
-					c.transform.parent = parObj.transform;
-					c.transform.position = soilObjArray[i].transform.position;
+					GameObject vegi = Instantiate(vegiPrefabArray[i]);
+					vegiScriptArray[i] = vegi.GetComponent<TSFarmerVegi>();
+					vegi.transform.parent = parObj.transform;
+					vegi.transform.position = soilObjArray[i].transform.position;
 					vegiScriptArray[i].curSoil = soilObjArray[i];
 					if (soilObjArray[i].name == soilUpperName)
 					{
-						foreach (SpriteRenderer spr in c.transform.GetComponentsInChildren<SpriteRenderer>())
+						foreach (SpriteRenderer spr in vegi.transform.GetComponentsInChildren<SpriteRenderer>())
 						{
 							spr.sortingOrder = 10;
 						}
@@ -193,7 +193,7 @@ public class FarmerStateManager : MonoBehaviour
 					}
 					else if (soilObjArray[i].name == soilMiddleName)
 					{
-						foreach (SpriteRenderer spr in c.transform.GetComponentsInChildren<SpriteRenderer>())
+						foreach (SpriteRenderer spr in vegi.transform.GetComponentsInChildren<SpriteRenderer>())
 						{
 							spr.sortingOrder = 30;
 						}
@@ -201,13 +201,13 @@ public class FarmerStateManager : MonoBehaviour
 					}
 					else
 					{
-						foreach (SpriteRenderer spr in c.transform.GetComponentsInChildren<SpriteRenderer>())
+						foreach (SpriteRenderer spr in vegi.transform.GetComponentsInChildren<SpriteRenderer>())
 						{
 							spr.sortingOrder = 50;
 						}
 						vegiScriptArray[i].posFloor = 2;
 					}
-					vegiPrefabArray[i] = c;
+					vegiPrefabArray[i] = vegi;
 				}
 
 				FindObjectOfType<TSFarmerSunBehaviour>().SunSetup();
@@ -219,31 +219,31 @@ public class FarmerStateManager : MonoBehaviour
 
 				// Share of vegetables still present. For example, 7 of 10 remaining gives 0.7,
 				// which falls to "process2" because the check is strictly greater.
-				float diff = 0;
+				float remainRate = 0;
 				for (int i = 0; i < vegiPrefabArray.Length; i++)
 				{
 					if (vegiScriptArray[i] != null)
 					{
-						diff += (1.0f / vegiPrefabArray.Length);
+						remainRate += (1.0f / vegiPrefabArray.Length);
 					}
 				}
 
 				// Leaves the clerk's surprise animation alone until it finishes.
 				if (shapeSOC.seqObjName.IndexOf("surprise") < 0)
 				{
-					if (diff > 0.9f)
+					if (remainRate > 0.9f)
 					{
 						shapeSOC.PlaySequenceContinuity("normal");
 					}
-					else if (diff > 0.7f)
+					else if (remainRate > 0.7f)
 					{
 						shapeSOC.PlaySequenceContinuity("process1");
 					}
-					else if (diff > 0.4f)
+					else if (remainRate > 0.4f)
 					{
 						shapeSOC.PlaySequenceContinuity("process2");
 					}
-					else if (diff > 0f)
+					else if (remainRate > 0f)
 					{
 						shapeSOC.PlaySequenceContinuity("process3");
 					}
@@ -252,7 +252,7 @@ public class FarmerStateManager : MonoBehaviour
 				
                 // Zero only when every vegetable script reference has become null, meaning all
                 // were destroyed.
-                if (diff == 0)
+                if (remainRate == 0)
 				{
 					ChangeState(SceneState.RESULT);
 					shapeSOC.PlaySequenceContinuity("finish");
