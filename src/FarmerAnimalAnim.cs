@@ -54,7 +54,7 @@ public class FarmerAnimalAnim : FarmerVegiAnimBehaviour {
 		eMove = GetComponent<EaserMove> ();
 
 		// The drop lasts 5 frames at 15 fps, about 0.33 seconds.
-		eMove.duration = ((float)fallAnimalFrame / (float)animalFPS);
+		eMove.duration = ((float)fallAnimalFrame / animalFPS);
 		// Starting with a full loop's time makes the first jump come at once after landing.
 		animal_t = (GetComponent<TSAnimation> ().spriteList.Length / (float)animalFPS);
 		// Animals above ground height -2.5 fall in with InCubic; those below rise with an
@@ -80,11 +80,11 @@ public class FarmerAnimalAnim : FarmerVegiAnimBehaviour {
 	/// Outside means on or beyond the viewport edges from 0 to 1.
 	/// </summary>
 	bool IsOutOfScreen () {
-		Vector3 _pos;
-		_pos = FindObjectOfType<Camera>().WorldToViewportPoint(transform.position);
+		Vector3 viewportPos;
+		viewportPos = FindObjectOfType<Camera>().WorldToViewportPoint(transform.position);
 		//Z値の設定はWorldToViewportPoint関数がZ値を上書きしてしまうので、上書きしないように記録しておく
-		_pos.z = transform.position.z;
-		if( _pos.x<=0 || _pos.x>=1 ||_pos.y<=0 || _pos.y>=1 ){
+		viewportPos.z = transform.position.z;
+		if( viewportPos.x<=0 || viewportPos.x>=1 ||viewportPos.y<=0 || viewportPos.y>=1 ){
 			return true;
 		}
 

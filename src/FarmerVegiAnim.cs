@@ -50,7 +50,7 @@ public class FarmerVegiAnim : FarmerVegiAnimBehaviour {
 		// At 70% of the flight the sprites drop behind the basket; at 100% the carrier reacts to
 		// the catch.
 		Invoke ("ChangeSort", animDuration * 0.7f);
-		Invoke ("CarrierReaction", animDuration * 1.0f);
+		Invoke ("CarrierReaction", animDuration);
 	}
 
 	/// <summary>
@@ -76,9 +76,9 @@ public class FarmerVegiAnim : FarmerVegiAnimBehaviour {
 	}
 
 	private void CarrierReaction(){
-		FarmerTractorCarrier ftc = GameObject.FindObjectOfType<FarmerTractorCarrier>();
+		FarmerTractorCarrier carrier = GameObject.FindObjectOfType<FarmerTractorCarrier>();
 
 		// Scales the carrier to 1.1 as a bump when the vegetable lands.
-		ftc.transform.localScale = Vector3.one*1.1f;
+		carrier.transform.localScale = Vector3.one*1.1f;
 	}
 }

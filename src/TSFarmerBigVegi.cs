@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class TSFarmerBigVegi : TSBehaviour
 {
-    TSFarmerVegi fv = null;
+    TSFarmerVegi vegi = null;
     PosWiggler cameraPw = null;
     Vector3 initialDif;
     bool isStopWiggleCoroutine = false;
@@ -23,72 +23,72 @@ public class TSFarmerBigVegi : TSBehaviour
     void Start()
     {
         defPos = transform.position;
-        fv = GetComponent<TSFarmerVegi>();
+        vegi = GetComponent<TSFarmerVegi>();
         cameraPw = FindObjectOfType<Camera>().GetComponent<PosWiggler>();
         // The serialized prefab reference is overwritten with the spawned instance, so later code
         // and Destroy act on the scene copy, never the prefab.
-        bigSoil = Instantiate(bigSoil, transform.position, transform.rotation) as GameObject;
+        bigSoil = Instantiate(bigSoil, transform.position, transform.rotation);
 
         // Each floor row gets soil drawn at a fixed sorting order (18, 38, 58); any other posFloor
         // leaves the prefab's orders untouched.
-        if (fv.posFloor == 0)
+        if (vegi.posFloor == 0)
         {
-            foreach (Transform gp in bigSoil.transform)
+            foreach (Transform soilStage in bigSoil.transform)
             {
-                gp.GetComponent<Renderer>().GetComponent<Renderer>().sortingOrder = 18;
+                soilStage.GetComponent<Renderer>().sortingOrder = 18;
             }
         }
-        if (fv.posFloor == 1)
+        if (vegi.posFloor == 1)
         {
-            foreach (Transform gp in bigSoil.transform)
+            foreach (Transform soilStage in bigSoil.transform)
             {
-                gp.GetComponent<Renderer>().GetComponent<Renderer>().sortingOrder = 38;
+                soilStage.GetComponent<Renderer>().sortingOrder = 38;
             }
         }
-        if (fv.posFloor == 2)
+        if (vegi.posFloor == 2)
         {
-            foreach (Transform gp in bigSoil.transform)
+            foreach (Transform soilStage in bigSoil.transform)
             {
-                gp.GetComponent<Renderer>().GetComponent<Renderer>().sortingOrder = 58;
+                soilStage.GetComponent<Renderer>().sortingOrder = 58;
             }
         }
     }
 
     void Update()
     {
-        if (!fv.GetIsAppear())
+        if (!vegi.GetIsAppear())
         {
 
             // Sinks by half a unit per missing growth step: nowGrowTime 1 gives defPos minus 2
             // units, 5 or more gives defPos.
-            transform.position = defPos + Vector3.down * (5 - fv.GetNowGrowTime()) / 2.0f;
-            if (fv.GetNowGrowTime() < 5)
+            transform.position = defPos + Vector3.down * (5 - vegi.GetNowGrowTime()) / 2.0f;
+            if (vegi.GetNowGrowTime() < 5)
             {
-                foreach (Transform gp in bigSoil.transform)
+                foreach (Transform soilStage in bigSoil.transform)
                 {
                     // Soil children must be named "00".."04"; the one matching the current growth
                     // step is shown and the rest hidden.
-                    if (gp.name == "0" + fv.GetNowGrowTime())
+                    if (soilStage.name == "0" + vegi.GetNowGrowTime())
                     {
-                        gp.GetComponent<Renderer>().enabled = true;
+                        soilStage.GetComponent<Renderer>().enabled = true;
                     }
                     else
                     {
-                        gp.GetComponent<Renderer>().enabled = false;
+                        soilStage.GetComponent<Renderer>().enabled = false;
                     }
                 }
             }
             else
             {
-                foreach (Transform gp in bigSoil.transform)
+                foreach (Transform soilStage in bigSoil.transform)
                 {
-                    if (gp.name == "04")
+                    if (soilStage.name == "04")
                     {
-                        gp.GetComponent<Renderer>().enabled = true;
+                        soilStage.GetComponent<Renderer>().enabled = true;
                     }
                     else
                     {
-                        gp.GetComponent<Renderer>().enabled = false;
+                        soilStage.GetComponent<Renderer>().enabled = false;
                     }
                 }
             }
@@ -122,9 +122,9 @@ public class TSFarmerBigVegi : TSBehaviour
         {
             return;
         }
-        if (!fv.GetIsAppear())
+        if (!vegi.GetIsAppear())
         {
-            Vector2 dif = (Vector2)(eventData.GetWorldPosition() - transform.position);
+            Vector2 dif = eventData.GetWorldPosition() - transform.position;
             // Amplitude grows with how far the finger has moved above its starting offset: a start
             // offset of 1 dragged to 2 gives 0.1 on each axis.
             if (dif.y - initialDif.y > 0)
@@ -156,7 +156,7 @@ public class TSFarmerBigVegi : TSBehaviour
         {
             return;
         }
-        if (!fv.GetIsAppear())
+        if (!vegi.GetIsAppear())
         {
             cameraPw.StopWiggle();
         }

@@ -59,16 +59,16 @@ public class TSFarmerSunBehaviour : TSBehaviour
     {
         // Random.Range with an int upper bound excludes it; on an empty list it returns 0 and the
         // Count checks below skip the access.
-        int nowRand = Random.Range(0, vegies.Count);
+        int vegiIndex = Random.Range(0, vegies.Count);
         if (vegies.Count != 0)
         {
-            vegies[nowRand].isGrow = true;
+            vegies[vegiIndex].isGrow = true;
         }
         // A vegetable stays in the pool until it is fully grown, so one tap may only grow it one
         // step.
-        if (vegies.Count != 0 && !vegies.ToArray()[nowRand].isSmall)
+        if (vegies.Count != 0 && !vegies.ToArray()[vegiIndex].isSmall)
         {
-            vegies.RemoveAt(nowRand);
+            vegies.RemoveAt(vegiIndex);
         }
     }
 
@@ -77,21 +77,21 @@ public class TSFarmerSunBehaviour : TSBehaviour
         float _t = 0;
         while (true)
         {
-            int nowRand = Random.Range(0, vegies.Count);
+            int vegiIndex = Random.Range(0, vegies.Count);
             // After growSeconds have passed, each frame has a 20% chance of growing a random
             // vegetable.
             if (vegies.Count != 0 && Random.value > 0.8f && _t > growSeconds)
             {
-                vegies[nowRand].isGrow = true;
+                vegies[vegiIndex].isGrow = true;
                 _t = 0;
             }
             _t += Time.deltaTime;
             yield return new WaitForEndOfFrame();
             // Checked after the frame so Grow has had a chance to clear isSmall; fully grown
             // vegetables drop out of the pool.
-            if (vegies.Count != 0 && !vegies.ToArray()[nowRand].isSmall)
+            if (vegies.Count != 0 && !vegies.ToArray()[vegiIndex].isSmall)
             {
-                vegies.RemoveAt(nowRand);
+                vegies.RemoveAt(vegiIndex);
             }
         }
     }
@@ -101,7 +101,7 @@ public class TSFarmerSunBehaviour : TSBehaviour
         while (true)
         {
             float _t = 0;
-            FarmerSunLightBehaviour sl = Instantiate(sunLight, transform.position, transform.rotation) as FarmerSunLightBehaviour;
+            FarmerSunLightBehaviour sl = Instantiate(sunLight, transform.position, transform.rotation);
             sl.animDuration = sunAnimDuration;
             while( _t < sunBetweenDuration)
             {
@@ -120,7 +120,7 @@ public class TSFarmerSunBehaviour : TSBehaviour
         int nowTime = 1;
         while (nowTime <= time)
         {
-            FarmerSunLightBehaviour sl = Instantiate(sunLight, transform.position, transform.rotation) as FarmerSunLightBehaviour;
+            FarmerSunLightBehaviour sl = Instantiate(sunLight, transform.position, transform.rotation);
             sl.animDuration = sunAnimDuration * (time + 1 - nowTime) / time;
 
             float _t = 0;

@@ -210,7 +210,7 @@ public class TSFarmerVegi : TSBehaviour
         }
         isButton = true;
         base.OnTouchBegan(eventData);
-        initialDif = (Vector2)(eventData.GetWorldPosition() - transform.position);
+        initialDif = eventData.GetWorldPosition() - transform.position;
         // Cleared as soon as the finger moves, so only a plain tap ends in a growth step.
         isClickGrow = true;
         if (!isAppear)
@@ -240,7 +240,7 @@ public class TSFarmerVegi : TSBehaviour
         {
             if (!isAppear)
             {
-                Vector2 dif = (Vector2)(eventData.GetWorldPosition() - transform.position);
+                Vector2 dif = eventData.GetWorldPosition() - transform.position;
                 // Stretch is the drag distance relative to the starting vertical offset; dragging
                 // twice as far doubles the height.
                 float y = defScale.y * dif.magnitude / initialDif.y;
@@ -358,15 +358,15 @@ public class TSFarmerVegi : TSBehaviour
             FindObjectOfType<TSFarmerShape>().GetComponent<SequencialObjectController>().PlaySequence("surpriseShort");
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("Farmer/_NA/gegege");
         }
-        GameObject tmpSoil = (GameObject)Instantiate(soil_anim, defPos, Quaternion.identity);
-        SequencialObjectController soc = tmpSoil.GetComponent<SequencialObjectController>();
+        GameObject soilPuff = Instantiate(soil_anim, defPos, Quaternion.identity);
+        SequencialObjectController soc = soilPuff.GetComponent<SequencialObjectController>();
 
         if (curSoil != null)
         {
             SpriteActivator.SetActiveSprite(curSoil, false);
         }
         // The soil puff lives for one play of its first sequence: frame count divided by fps.
-        Destroy(tmpSoil, (float)soc.seqObjList[0].objList.Length / soc.seqObjList[0].fps);
+        Destroy(soilPuff, (float)soc.seqObjList[0].objList.Length / soc.seqObjList[0].fps);
     }
 
     public bool GetIsAppear()
